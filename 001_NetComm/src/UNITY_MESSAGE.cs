@@ -1,0 +1,27 @@
+/// <summary>
+/// Messages from the game to the launcher; values follow declaration order from zero, so reordering
+/// breaks the receiving side.
+/// </summary>
+public enum UNITY_MESSAGE
+{
+	UNITY_START,
+	UNITY_UPDATE,
+	UNITY_SEC_IMP_UPDATE,
+	UNITY_IMP_UPDATE,
+	UNITY_FILE_CHECK,
+	UNITY_QUIT,
+	UNITY_PRINT_SCREEN,
+	UNITY_OPEN_URL,
+	UNITY_CLOSE_RESPONSE,
+	UNITY_SPLASH_WINDOW,
+	UNITY_EXCHANGE_MEM,
+	UNITY_USERINFO_REQ,
+	UNITY_USERINFO_SAVE,
+	UNITY_CONFIG_REQ,
+	UNITY_CONFIG_SAVE,
+	UNITY_RETURN_LOBBY,
+	UNITY_CHECK_SETUP,
+	UNITY_GAME_SETUP,
+	UNITY_GAME_VER,
+	UNITY_COPY_CLIPBOARD
+}
