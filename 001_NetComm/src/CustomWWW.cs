@@ -4,6 +4,8 @@ using UnityEngine;
 	
 public class CustomWWW {
 
+    public enum ENUM_STATUS { IDLE, LOADING, DONE }
+
     public string m_strPath = "";
     public int m_iLoadStatus = 0;
     public string m_bHasError = null;       //为NULL，则没有错误

@@ -1,0 +1,234 @@
+// Stand-in for Unity's immediate-mode GUI. Nothing is drawn: the text of labels, buttons, boxes and
+// text fields makes up the frame's "[screen]" line, and a button returns true when the simulated
+// input clicks its text or its style's name.
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public enum FontStyle { Normal, Bold, Italic, BoldAndItalic }
+    public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
+    public enum TextClipping { Overflow, Clip }
+    public enum ImagePosition { ImageLeft, ImageAbove, ImageOnly, TextOnly }
+    public enum ScaleMode { StretchToFill, ScaleAndCrop, ScaleToFit }
+
+    public class GUIContent
+    {
+        public string text = "";
+        public string tooltip = "";
+        public Texture image;
+        public GUIContent() { }
+        public GUIContent(string text) { this.text = text; }
+        public GUIContent(string text, string tooltip) { this.text = text; this.tooltip = tooltip; }
+        public GUIContent(Texture image) { this.image = image; }
+        public GUIContent(string text, Texture image) { this.text = text; this.image = image; }
+        public static GUIContent none { get { return new GUIContent(); } }
+    }
+
+    public class GUIStyleState
+    {
+        public Texture2D background;
+        public Color textColor = Color.black;
+    }
+
+    public class RectOffset
+    {
+        public int left, right, top, bottom;
+    }
+
+    public class GUIStyle
+    {
+        public string name = "";
+        public GUIStyleState normal = new GUIStyleState(), hover = new GUIStyleState(), active = new GUIStyleState(),
+            focused = new GUIStyleState(), onNormal = new GUIStyleState(), onHover = new GUIStyleState(), onActive = new GUIStyleState();
+        public Font font;
+        public int fontSize;
+        public FontStyle fontStyle;
+        public TextAnchor alignment;
+        public TextClipping clipping;
+        public bool wordWrap;
+        public bool richText;
+        public float fixedWidth, fixedHeight;
+        public Vector2 contentOffset;
+        public RectOffset padding = new RectOffset(), margin = new RectOffset(), border = new RectOffset(), overflow = new RectOffset();
+        public ImagePosition imagePosition;
+        public bool stretchWidth, stretchHeight;
+
+        public GUIStyle() { }
+        public GUIStyle(GUIStyle other)
+        {
+            if (other == null) return;
+            name = other.name; font = other.font; fontSize = other.fontSize; fontStyle = other.fontStyle; alignment = other.alignment;
+            clipping = other.clipping; wordWrap = other.wordWrap; normal = other.normal; hover = other.hover; active = other.active;
+        }
+        public static GUIStyle none { get { return new GUIStyle(); } }
+
+        // A style named in the code is looked up in the current skin, as Unity does.
+        public static implicit operator GUIStyle(string name) { return GUI.skin.GetStyle(name); }
+
+        float CharWidth { get { return (fontSize > 0 ? fontSize : 12) * 0.6f; } }
+        float LineHeight { get { return (fontSize > 0 ? fontSize : 12) * 1.2f; } }
+        public Vector2 CalcSize(GUIContent content)
+        {
+            string t = content == null ? "" : content.text ?? "";
+            int longest = 0;
+            foreach (string line in t.Split('\n')) longest = Math.Max(longest, line.Length);
+            return new Vector2(longest * CharWidth, t.Split('\n').Length * LineHeight);
+        }
+        public float CalcHeight(GUIContent content, float width)
+        {
+            string t = content == null ? "" : content.text ?? "";
+            int perLine = Math.Max(1, (int)(width / CharWidth));
+            int lines = 0;
+            foreach (string line in t.Split('\n')) lines += wordWrap ? Math.Max(1, (line.Length + perLine - 1) / perLine) : 1;
+            return lines * LineHeight;
+        }
+        public void Draw(Rect position, GUIContent content, bool isHover, bool isActive, bool on, bool hasKeyboardFocus) { GUI.Text(content == null ? null : content.text); }
+    }
+
+    // Any style name gives a style.
+    public class GUISkin : ScriptableObject
+    {
+        Dictionary<string, GUIStyle> m_styles = new Dictionary<string, GUIStyle>();
+        public Font font;
+        public GUIStyle box = new GUIStyle { name = "box" }, label = new GUIStyle { name = "label" }, button = new GUIStyle { name = "button" },
+            textField = new GUIStyle { name = "textfield" }, textArea = new GUIStyle { name = "textarea" }, toggle = new GUIStyle { name = "toggle" },
+            window = new GUIStyle { name = "window" }, horizontalSlider = new GUIStyle { name = "horizontalslider" },
+            horizontalSliderThumb = new GUIStyle { name = "horizontalsliderthumb" }, verticalScrollbar = new GUIStyle { name = "verticalscrollbar" },
+            verticalScrollbarThumb = new GUIStyle { name = "verticalscrollbarthumb" };
+        public GUIStyle[] customStyles = new GUIStyle[0];
+
+        public GUIStyle GetStyle(string name)
+        {
+            GUIStyle s;
+            if (!m_styles.TryGetValue(name ?? "", out s)) { s = new GUIStyle { name = name ?? "" }; m_styles[s.name] = s; }
+            return s;
+        }
+        public GUIStyle FindStyle(string name) { return GetStyle(name); }
+    }
+
+    public static class GUIUtility
+    {
+        public static int hotControl;
+        public static int keyboardControl;
+        public static void RotateAroundPivot(float angle, Vector2 pivot) { }
+        public static void ScaleAroundPivot(Vector2 scale, Vector2 pivot) { }
+        public static Vector2 GUIToScreenPoint(Vector2 p) { return p; }
+        public static Vector2 ScreenToGUIPoint(Vector2 p) { return p; }
+        public static void ExitGUI() { }
+    }
+
+    public static class GUI
+    {
+        static GUISkin s_defaultSkin = new GUISkin();
+        static GUISkin s_skin;
+        public static GUISkin skin { get { return s_skin ?? s_defaultSkin; } set { s_skin = value; } }
+        public static int depth;
+        public static bool enabled = true;
+        public static bool changed;
+        public static Color color = Color.white;
+        public static Color backgroundColor = Color.white;
+        public static Color contentColor = Color.white;
+        public static string tooltip = "";
+        public static Matrix4x4 matrix = Matrix4x4.identity;
+
+        internal static void BeginFrame() { }
+        // Each OnGUI call starts as Unity starts it: default skin, enabled, white.
+        internal static void BeginBehaviour() { s_skin = null; enabled = true; color = Color.white; matrix = Matrix4x4.identity; depth = 0; }
+
+        internal static void Text(string text) { UnityPlayer.Draw(text); }
+        static string Of(GUIContent c) { return c == null ? "" : c.text; }
+        static bool Press(string text, GUIStyle style)
+        {
+            UnityPlayer.Draw(text != null && text.Length > 0 ? "[" + text + "]" : style != null && style.name.Length > 0 ? "[" + style.name + "]" : null);
+            return UnityPlayer.Clicked(text, style);
+        }
+
+        public static void Label(Rect r, string text) { Text(text); }
+        public static void Label(Rect r, string text, GUIStyle style) { Text(text); }
+        public static void Label(Rect r, GUIContent c) { Text(Of(c)); }
+        public static void Label(Rect r, GUIContent c, GUIStyle style) { Text(Of(c)); }
+        public static void Label(Rect r, Texture t) { }
+        public static void Label(Rect r, Texture t, GUIStyle style) { }
+        public static void Box(Rect r, string text) { Text(text); }
+        public static void Box(Rect r, string text, GUIStyle style) { Text(text); }
+        public static void Box(Rect r, GUIContent c) { Text(Of(c)); }
+        public static void Box(Rect r, GUIContent c, GUIStyle style) { Text(Of(c)); }
+        public static void Box(Rect r, Texture t) { }
+        public static void Box(Rect r, Texture t, GUIStyle style) { }
+
+        public static bool Button(Rect r, string text) { return Press(text, skin.button); }
+        public static bool Button(Rect r, string text, GUIStyle style) { return Press(text, style); }
+        public static bool Button(Rect r, GUIContent c) { return Press(Of(c), skin.button); }
+        public static bool Button(Rect r, GUIContent c, GUIStyle style) { return Press(Of(c), style); }
+        public static bool Button(Rect r, Texture t) { return Press("", skin.button); }
+        public static bool Button(Rect r, Texture t, GUIStyle style) { return Press("", style); }
+        public static bool RepeatButton(Rect r, string text, GUIStyle style) { return Press(text, style); }
+
+        public static bool Toggle(Rect r, bool value, string text) { return Press(text, skin.toggle) ? !value : value; }
+        public static bool Toggle(Rect r, bool value, string text, GUIStyle style) { return Press(text, style) ? !value : value; }
+        public static bool Toggle(Rect r, bool value, GUIContent c, GUIStyle style) { return Press(Of(c), style) ? !value : value; }
+        public static bool Toggle(Rect r, bool value, Texture t, GUIStyle style) { return Press("", style) ? !value : value; }
+
+        public static string TextField(Rect r, string text) { Text(text); return text; }
+        public static string TextField(Rect r, string text, GUIStyle style) { Text(text); return text; }
+        public static string TextField(Rect r, string text, int maxLength) { Text(text); return text; }
+        public static string TextField(Rect r, string text, int maxLength, GUIStyle style) { Text(text); return text; }
+        public static string PasswordField(Rect r, string text, char mask) { return text; }
+        public static string PasswordField(Rect r, string text, char mask, GUIStyle style) { return text; }
+        public static string TextArea(Rect r, string text) { Text(text); return text; }
+        public static string TextArea(Rect r, string text, GUIStyle style) { Text(text); return text; }
+
+        public static float HorizontalSlider(Rect r, float value, float left, float right) { return value; }
+        public static float HorizontalSlider(Rect r, float value, float left, float right, GUIStyle slider, GUIStyle thumb) { return value; }
+        public static float VerticalSlider(Rect r, float value, float top, float bottom) { return value; }
+        public static float HorizontalScrollbar(Rect r, float value, float size, float left, float right) { return value; }
+        public static float VerticalScrollbar(Rect r, float value, float size, float top, float bottom) { return value; }
+        public static float VerticalScrollbar(Rect r, float value, float size, float top, float bottom, GUIStyle style) { return value; }
+        public static int Toolbar(Rect r, int selected, string[] texts) { return selected; }
+        public static int SelectionGrid(Rect r, int selected, string[] texts, int xCount) { return selected; }
+
+        public static void DrawTexture(Rect r, Texture t) { }
+        public static void DrawTexture(Rect r, Texture t, ScaleMode mode) { }
+        public static void DrawTexture(Rect r, Texture t, ScaleMode mode, bool alphaBlend) { }
+        public static void DrawTextureWithTexCoords(Rect r, Texture t, Rect coords) { }
+
+        public static void BeginGroup(Rect r) { }
+        public static void BeginGroup(Rect r, string text) { Text(text); }
+        public static void BeginGroup(Rect r, string text, GUIStyle style) { Text(text); }
+        public static void BeginGroup(Rect r, GUIContent c, GUIStyle style) { Text(Of(c)); }
+        public static void BeginGroup(Rect r, GUIStyle style) { }
+        public static void EndGroup() { }
+        public static Vector2 BeginScrollView(Rect r, Vector2 pos, Rect view) { return pos; }
+        public static Vector2 BeginScrollView(Rect r, Vector2 pos, Rect view, GUIStyle h, GUIStyle v) { return pos; }
+        public static void EndScrollView() { }
+        public static void FocusControl(string name) { }
+        public static void SetNextControlName(string name) { }
+        public static string GetNameOfFocusedControl() { return ""; }
+        public static void DragWindow() { }
+        public static void BringWindowToFront(int id) { }
+    }
+
+    public static class GUILayout
+    {
+        public static void Label(string text, params GUILayoutOption[] o) { GUI.Text(text); }
+        public static void Label(string text, GUIStyle style, params GUILayoutOption[] o) { GUI.Text(text); }
+        public static bool Button(string text, params GUILayoutOption[] o) { return GUI.Button(new Rect(), text); }
+        public static bool Button(string text, GUIStyle style, params GUILayoutOption[] o) { return GUI.Button(new Rect(), text, style); }
+        public static void Box(string text, params GUILayoutOption[] o) { GUI.Text(text); }
+        public static string TextField(string text, params GUILayoutOption[] o) { GUI.Text(text); return text; }
+        public static void BeginArea(Rect r) { }
+        public static void BeginArea(Rect r, GUIStyle style) { }
+        public static void EndArea() { }
+        public static void BeginHorizontal(params GUILayoutOption[] o) { }
+        public static void EndHorizontal() { }
+        public static void BeginVertical(params GUILayoutOption[] o) { }
+        public static void EndVertical() { }
+        public static void Space(float pixels) { }
+        public static void FlexibleSpace() { }
+        public static GUILayoutOption Width(float w) { return new GUILayoutOption(); }
+        public static GUILayoutOption Height(float h) { return new GUILayoutOption(); }
+    }
+
+    public sealed class GUILayoutOption { }
+}
