@@ -683,7 +683,7 @@ public class ResourceManager : MonoBehaviour
      * funLoadDone: callback function
      * iImportant: task importance! 0 most important, 1 second, others normal
      */
-    public IResource LoadAssets(string filename1, Parameter param, OnLoadDone funLoadDone, int iImportant, bool bCallBackWhenExist)
+    public IResource LoadAssets(string filename1, Parameter param, OnLoadDone funLoadDone, int iImportant = 2, bool bCallBackWhenExist = true)
     {
         string filename = _fixPath(filename1);
         IResource res = _reqResource(filename, param, funLoadDone, iImportant, bCallBackWhenExist, false, false);
@@ -691,7 +691,7 @@ public class ResourceManager : MonoBehaviour
         return res;
     }
 
-    public IResource LoadLobbyAssets(string filename1, Parameter param, OnLoadDone funLoadDone, int iImportant, bool bCallBackWhenExist)
+    public IResource LoadLobbyAssets(string filename1, Parameter param = null, OnLoadDone funLoadDone = null, int iImportant = 2, bool bCallBackWhenExist = true)
     {
         string filename = _fixPath(filename1);
         IResource res = _reqResource(filename, param, funLoadDone, iImportant, bCallBackWhenExist, true, false);

@@ -444,7 +444,7 @@ public abstract class BaseClientLogic : BaseSceneManager {
     }
 
     public virtual void HandleReadyNotice(byte[] pMsg, int len) {
-        AppInfo.iGameState = GAME_STATE_READY;
+        AppInfo.iGameState = GAME_STATE.WAIT_START;
 
         int offset = 0;
         FactoryMessage.ReadyNoticeDef msgReady = XConvert.ToObject<FactoryMessage.ReadyNoticeDef>(pMsg, ref offset);
@@ -759,7 +759,7 @@ public abstract class BaseClientLogic : BaseSceneManager {
             case FactoryMessage.OP_URGE_CARD_NOTICE:
                 HandleUrgeCardNotice(pMsg, len);
                 break;
-            case OP_EXTRAUSER_INFO_RES:
+            case FactoryMessage.OP_EXTRAUSER_INFO_RES:
                 HandleExtraUserInfoRes2(pMsg, len);
                 break;
             case FactoryMessage.OP_ENERGYAWARD_NOTICE:

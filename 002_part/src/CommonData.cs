@@ -1,6 +1,6 @@
 using UnityEngine;
 using System;
-using FactoryMessage;
+using static FactoryMessage;
 
 /// <summary>
 /// Lives across scene loads and drives both shared connections each frame: it pumps their Update

@@ -1,6 +1,6 @@
 using UnityEngine;
 using System.Net.Sockets;
-using FactoryMessage;
+using static FactoryMessage;
 /// <summary>
 /// Runs the login on the game server: connect, authenticate, then act on the reply with a prompt, a
 /// retry on the next server, a rejoin or a competition reconnect.

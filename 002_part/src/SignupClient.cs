@@ -1,7 +1,7 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
-using FactoryMessage;
+using static FactoryMessage;
 
 /// <summary>
 /// Talks to the signup server: sends the signup request on connect, then connects to a locked game
