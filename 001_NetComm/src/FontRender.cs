@@ -29,6 +29,11 @@ public class FontRender
         DrawText(rc, text, render.m_style.normal.textColor, render);
     }
 
+    public void DrawText(Rect rc, string text)
+    {
+        DrawText(rc, text, this);
+    }
+
     public static void DrawText(Rect rc, string text, Color color, FontRender render)
     {
         Color old = render.m_style.normal.textColor;

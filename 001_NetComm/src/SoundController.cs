@@ -236,7 +236,7 @@ public class SoundController : MonoBehaviour
 		}	
 	}
 	
-	public void PlayEffect(string name, int loop)
+	public void PlayEffect(string name, int loop = 1)
 	{
 		if(m_dicAudiosEffect.ContainsKey(name)) {
 			AudioConfig config = new AudioConfig(name, loop, null);

@@ -11,6 +11,7 @@ public class Character2
 		TYPE_NULL	= 0,
 		TYPE_BODY	= 1,
 		TYPE_FACE	= 2,
+		Full = TYPE_BODY, FROM_POINT = TYPE_BODY, HALF = TYPE_FACE,
 	};
 
 	private HEAD_TYPE 	m_eHeadType;

@@ -6,7 +6,7 @@ using System.Runtime.InteropServices;
 /// by XConvert in field order, so the field order is the wire layout. Files that use the classes
 /// without the prefix import them with "using static FactoryMessage;".
 /// </summary>
-public static class FactoryMessage
+public static partial class FactoryMessage
 {
     public static class COMMON_MESSAGE_ID
     {
@@ -261,6 +261,11 @@ public static class FactoryMessage
     [StructLayout(LayoutKind.Sequential)]
     public class EnergyAwardNoticeDef
     {
+        public int iFirstMoney;
+        public int iSecondMoney;
+        public int iYBNum;
+        public int iDressID;
+        public uint iDressTM;
     }
 
     [StructLayout(LayoutKind.Sequential)]

@@ -15,6 +15,9 @@ public class HandJewelry
         JT_TATTOO,
         JT_WRIST,
         JT_MAX,
+        // the same slots as the hand and the table name them
+        HJ_NAIL = JT_NAIL, HJ_RING = JT_FINGER, HJ_TATTOO = JT_TATTOO, HJ_WATCH = JT_WRIST, HJ_NONE = JT_MAX,
+        Ring = JT_NAIL, Bracelet = JT_FINGER, Necklace = JT_TATTOO, Brooch = JT_WRIST,
     };
     public enum TATOO_MESH : int
     {

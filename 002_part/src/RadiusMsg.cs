@@ -4,7 +4,7 @@ using System.Runtime.InteropServices;
 /// <summary>
 /// Messages and ids of the account (radius) service that reach the client on the game link.
 /// </summary>
-public static class RadiusMsg
+public static partial class RadiusMsg
 {
     public const byte TYPE_MANAGE_ACHIEVEMENT_RES = 230;
     public const byte TYPE_ACTIVITY_RES = 231;

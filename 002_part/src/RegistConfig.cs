@@ -100,6 +100,9 @@ public class RegistConfig
         AT_GOLD = 1,
 		AT_DIAMOND = 2,
 		AT_TASKPOINT = 3,
+		// the same types as the dialogs name them
+		TYPE_YB = AT_YUANBAO, TYPE_MONEY = AT_GOLD, TYPE_MD = AT_DIAMOND, TYPE_MATCHPOINT = AT_TASKPOINT,
+		RAT_GOLD = AT_YUANBAO, RAT_EXP = AT_GOLD, RAT_MEDAL = AT_DIAMOND, LONGZHU = AT_DIAMOND,
 
     }
 

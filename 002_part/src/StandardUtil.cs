@@ -220,7 +220,7 @@ public class StandardUtil
 
     private static Rect GLOBAL_RECT2 = new Rect();
 	
-	public static float DrawNumWithStyleName(int number, Rect rect, string style, int align)
+	public static float DrawNumWithStyleName(int number, Rect rect, string style, int align = 0)
 	{
 		return DrawNumWithStyleName(number, rect, style, align, -1);
 	}
@@ -325,7 +325,7 @@ public class StandardUtil
 	/// width; otherwise the per-digit style+"0" is measured; 0 is returned when neither style
 	/// exists.
 	/// </summary>
-	public static float CaclNumWidthStyleName(int number, string style, int w)
+	public static float CaclNumWidthStyleName(int number, string style, int w = -1)
 	{
 		int count = 1;
 		if(number < 0)
@@ -357,7 +357,7 @@ public class StandardUtil
         }
 	}
 
-	public static float DrawNumWithSingleStyleName(int number, Rect rect, string style, int align, int w)
+	public static float DrawNumWithSingleStyleName(int number, Rect rect, string style, int align = 0, int w = -1)
 	{
 		return DrawNumWithSingleStyleName(number, rect, style, align, w, 1.0f);
 	}
@@ -432,7 +432,7 @@ public class StandardUtil
 		return W * single_w;
 	}
     //自己控制贴图
-    public static float DrawNumWithSingleStyleName(int number, Rect rect, Texture tex, int align, int w, float scale)
+    public static float DrawNumWithSingleStyleName(int number, Rect rect, Texture tex, int align, int w, float scale = 1.0f)
     {
         // Negative numbers are not drawn and the method returns 0.
         if (number < 0)

@@ -12,6 +12,7 @@ public class ActionInfo
         TYPE_EXPLICIT_GANG,
         TYPE_HID_GANG,
         TYPE_PENG_GANG,
+        TYPE_NULL = TYPE_CHI,
     };
 
     public ACTION_TYPE at;

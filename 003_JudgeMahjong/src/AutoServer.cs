@@ -1,4 +1,4 @@
-using FactoryMessage;
+using static FactoryMessage;
 using JudgeSpace;
 using System;
 using System.Collections;

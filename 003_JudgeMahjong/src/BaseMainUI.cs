@@ -23,17 +23,17 @@ public abstract class BaseMainUI : MonoBehaviour
     public virtual void OnStart()
     {
         m_cMainLogic = GetMainLogic();
-        m_cRoleDlg = new RoleDlg(m_cMainLogic, this as MonoBehaviour);
+        m_cRoleDlg = new RoleDlg(m_cMainLogic, this);
         m_cRoleDlg.OnStart();
 		// Dress page, exchange and rename are turned off for these in-game dialogs.
 		m_cRoleDlg.m_bShowDressPage = false;
         m_cRoleDlg.GetRolePage().m_bEnableExchange = false;
         m_cRoleDlg.GetRolePage().m_bEnableChangeName = false;
 
-        m_cSysDlg = new SystemDlg(m_cMainLogic, this as MonoBehaviour);
+        m_cSysDlg = new SystemDlg(m_cMainLogic, this);
         m_cSysDlg.OnStart();
 
-        m_cPackDlg = new PackDlg(m_cMainLogic, this as MonoBehaviour);
+        m_cPackDlg = new PackDlg(m_cMainLogic, this);
         m_cPackDlg.OnStart();
  
     }

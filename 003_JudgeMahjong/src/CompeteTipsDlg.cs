@@ -335,7 +335,7 @@ public class CompeteTipsDlg : MonoBehaviour
 			GUI.depth = 25;
 		}
 		//---START 5
-		if (m_bShowMask || LittleGameLogic2.Instance().IsVisible())
+		if (m_bShowMask || LittleGameLogic.Instance().IsVisible())
 		{
 			GUI.depth = 25;
 			GUI.Label(StandardUtil.MakeRect(0, 0, Screen.width, Screen.height), string.Empty, "COMPETEINFO_MASK");
@@ -442,7 +442,7 @@ public class CompeteTipsDlg : MonoBehaviour
 		Rect rect = new Rect((Screen.width - 422) / 2, (Screen.height - 226) / 2 - 80, 422, 306);
 		// While the mini-game is open, only the wait-table counter is drawn, at a fixed screen
 		// spot.
-		if (!LittleGameLogic2.Instance().IsVisible())
+		if (!LittleGameLogic.Instance().IsVisible())
 		{
 			GUI.BeginGroup(rect, string.Empty);
 			// The panel grows from its centre. At step 5 of 10 it is 211x113 at offset (105,56).
@@ -596,7 +596,7 @@ public class CompeteTipsDlg : MonoBehaviour
 	{
 		//---START 5+MATCH STAGE ANI
 		Rect rect = new Rect((Screen.width - 422) / 2, (Screen.height - 233) / 2 - 80, 422, 300);
-		if (!LittleGameLogic2.Instance().IsVisible())
+		if (!LittleGameLogic.Instance().IsVisible())
 		{
 			GUI.BeginGroup(rect, string.Empty);
 			GUI.Label(StandardUtil.MakeRect((422 - 422 * m_iScaleCount / MAX_SCALE_COUNT) / 2, (233 - 233 * m_iScaleCount / MAX_SCALE_COUNT) / 2, 422 * m_iScaleCount / MAX_SCALE_COUNT, 233 * m_iScaleCount / MAX_SCALE_COUNT), string.Empty, "COMPETEINFO_FINAL_WAIT");
@@ -818,7 +818,7 @@ public class CompeteTipsDlg : MonoBehaviour
 	{
 		//---START 5
 		Rect rect = new Rect((Screen.width - 422) / 2, (Screen.height - 231) / 2 - 80, 422, 300);
-		if (!LittleGameLogic2.Instance().IsVisible())
+		if (!LittleGameLogic.Instance().IsVisible())
 		{
 			GUI.BeginGroup(rect, string.Empty);
 			GUI.Label(StandardUtil.MakeRect((422 - 422 * m_iScaleCount / MAX_SCALE_COUNT) / 2, (231 - 231 * m_iScaleCount / MAX_SCALE_COUNT) / 2, 422 * m_iScaleCount / MAX_SCALE_COUNT, 231 * m_iScaleCount / MAX_SCALE_COUNT), string.Empty, "COMPETEINFO_FINAL_PASS");
@@ -1287,13 +1287,13 @@ public class CompeteTipsDlg : MonoBehaviour
 	{
 		GUI.BeginGroup(StandardUtil.MakeRect(v.x, v.y, 607, 63), string.Empty);
 		GUI.Label(StandardUtil.MakeRect(0, 14, 456, 28), string.Empty, "COMPETE_LG_TIPS");
-		if (!LittleGameLogic2.Instance().IsInited())
+		if (!LittleGameLogic.Instance().IsInited())
 		{
 			GUI.enabled = false;
 		}
 		if (GUI.Button(StandardUtil.MakeRect(460, 0, 126, 54), string.Empty, "COMPETE_LG_BTN"))
 		{
-			LittleGameLogic2.Instance().Show(true);
+			LittleGameLogic.Instance().Show(true);
 		}
 		GUI.enabled = true;
 		GUI.EndGroup();
@@ -1422,9 +1422,9 @@ public class CompeteTipsDlg : MonoBehaviour
 		{
 			CancelInvoke("OnTimer");
 		}
-		if (LittleGameLogic2.Instance().IsVisible())
+		if (LittleGameLogic.Instance().IsVisible())
 		{
-			LittleGameLogic2.Instance().DelayHide();
+			LittleGameLogic.Instance().DelayHide();
 		}
 		m_iWaitTableCount = 0;
 	}

@@ -269,6 +269,27 @@ public class LittleGameLogic : MonoBehaviour {
 	{
 		m_eState = GAME_STATE.WAIT_START;
 	}
+
+	public bool IsVisible()
+	{
+		return m_bShow && IsInited();
+	}
+
+	public void Show(bool bShow)
+	{
+		CancelInvoke("_hide");
+		m_bShow = bShow;
+	}
+
+	public void DelayHide()
+	{
+		Invoke("_hide", 1);
+	}
+
+	void _hide()
+	{
+		m_bShow = false;
+	}
 }
 
 public class LG_CELL

@@ -5,10 +5,10 @@ using System.Net;
 using System.Xml;
 using System.Text;
 using UnityEngine;
-using RadiusMsg;
+using static RadiusMsg;
 using JudgeSpace;
 using JudgeMahjong;
-using FactoryMessage;
+using static FactoryMessage;
 
 /// <summary>
 /// Client-side controller for one table: deals and animates tiles for four seats, drives the local
@@ -5520,9 +5520,9 @@ public class MainLogic : CompeteLogic
         }
         else
         {
-            if (LittleGameLogic2.Instance().IsVisible())
+            if (LittleGameLogic.Instance().IsVisible())
             {
-                LittleGameLogic2.Instance().DelayHide();
+                LittleGameLogic.Instance().DelayHide();
             }
             CompeteTipsDlg.Instance().ShowWin(order, canSignup);
         }

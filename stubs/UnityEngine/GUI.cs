@@ -21,7 +21,6 @@ namespace UnityEngine
         public GUIContent(string text) { this.text = text; }
         public GUIContent(string text, string tooltip) { this.text = text; this.tooltip = tooltip; }
         public GUIContent(Texture image) { this.image = image; }
-        public GUIContent(string text, Texture image) { this.text = text; this.image = image; }
         public static GUIContent none { get { return new GUIContent(); } }
     }
 
