@@ -2,7 +2,7 @@ using UnityEngine;
 
 /// <summary>
 /// The table's counter: the wall's remaining tiles, each seat's wind and whose turn it is, drawn
-/// in a corner of the screen. It exists once the game scene has a "CardCounter" object.
+/// in a corner of the screen.
 /// </summary>
 public class CardCounter : MonoBehaviour
 {
@@ -15,7 +15,8 @@ public class CardCounter : MonoBehaviour
     public static CardCounter GetCardCounter()
     {
         GameObject obj = GameObject.Find("CardCounter");
-        return obj != null ? obj.GetComponent<CardCounter>() : null;
+        if (obj == null) obj = new GameObject("CardCounter");
+        return obj.GetComponent<CardCounter>() ?? obj.AddComponent<CardCounter>();
     }
 
     public void SetFengDir(int seat, FENG_DIR dir)

@@ -13,7 +13,7 @@ public class LittleGameLogic : MonoBehaviour {
 
 	/////////////////////////////////
 	/// RECT for GUI elements
-	bool m_bShow = true;
+	bool m_bShow = false;
 	Rect[] m_rcWhiteBack = new Rect[] {
 		new Rect(48, 129, 85 , 153),
 		new Rect(170, 129, 85 , 153),

@@ -190,6 +190,52 @@ public class MainLogic : CompeteLogic
         _clearHandFlag();
 	}
 
+    /// <summary>
+    /// The game scene's start. Signup waits for the player and room the lobby handed over, which
+    /// need the skin's dialogs; the loader finishes once the signup screen, the tiles, the hands
+    /// and the room config are ready; the table starts when signup has reached the game server,
+    /// or, offline, when AutoServer starts.
+    /// </summary>
+    private IEnumerator Start()
+    {
+        SignupManager signup = (SignupManager)GetSignupManager();
+        signup.enabled = false;
+        while ((m_newSkin = NewSkinScript.Instance()) == null || PackDlg.Instance() == null)
+            yield return 0;
+        if (!OnBeforeStart() || !ReadGameInfo())
+            yield break;
+        signup.enabled = true;
+
+        m_curLoader = XmlSceneLoader.LoadSceneByName(m_strLevelName);
+        IResource config = ResourceManager.Instance().LoadLobbyAssets("level1/config/room.xml");
+        IResource mj = ResourceManager.Instance().LoadAssets(PathConfig.GetMJPrefabPath(), 0);
+        IResource[] hand = new IResource[4];
+        for (int i = 0; i < hand.Length; i++)
+            hand[i] = ResourceManager.Instance().LoadLobbyAssets(PathConfig.GetHandPath(i >= 2, i % 2 == 0, 0));
+        while (!signup.IsInit() || !config.m_bIsLoaded || !mj.m_bIsLoaded || !Array.TrueForAll(hand, h => h.m_bIsLoaded))
+            yield return 0;
+        if (!ReadCompeteConfig(config))
+            yield break;
+        mjObject = (GameObject)mj.assetBundle.mainAsset;
+        GenerateMJ(false);
+        foreach (IResource h in hand)
+            hands.Add((GameObject)h.assetBundle.mainAsset);
+        AddTmpHandToList(hands[0], hands[1], false);
+        AddTmpHandToList(hands[2], hands[3], true);
+        SetCanCreateHand();
+        InitMusic();
+        OnBaseSceneLoaded(m_strLevelName);
+
+        if (AUTO_PLAY_VERSION)
+        {
+            GameObject.Find("Camera").GetComponent<AutoServer>().StartServer();
+            yield break;
+        }
+        while (!signup.IsConnectGameOK())
+            yield return 0;
+        OnEndStart();
+    }
+
     public static MainLogic Instance()
     {
         return m_pSelf;

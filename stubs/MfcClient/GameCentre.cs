@@ -19,6 +19,8 @@ namespace MfcClient
         const int MFC_READMD5 = 0, MFC_FILE_CHECK_OK = 4, MFC_CONFIG_RES = 7, MFC_UPDATE_ERROR = 9, MFC_SEC_IMP_UPDATE_ERROR = 10,
             MFC_IMP_UPDATE_ERROR = 11, MFC_FILE_CHECK_ERROR = 12, MFC_CHECK_SETUP_OK = 14, MFC_GAME_SETUP_OK = 17, MFC_GAME_VER_OK = 19;
 
+        const int GAME_ID = 10;
+
         Queue<KeyValuePair<string, string>> m_replies = new Queue<KeyValuePair<string, string>>();
 
         // The web player's folder, reached through an all-lower-case path.
@@ -38,6 +40,28 @@ namespace MfcClient
             Application.absoluteURL = "file://" + WebRoot + "/index.html";
             Application.ExternalHandler = OnExternal;
             UnityPlayer.BeforeFrame = Deliver;
+        }
+
+        /// <summary>
+        /// As the lobby does before it starts the game: the user's node and token, the room type
+        /// and the room's signup server (open all day), in the PlayerPrefs keys the game reads.
+        /// </summary>
+        public void WriteLobbyPrefs(int user, string token, int roomType, string signupHost, int signupPort)
+        {
+            string[] ints = { "TITLENAMEID", "SEXTYPE", "VIPTYPE", "EXP", "FACE", "HAIR", "COAT", "TROUSERS", "SHOES", "JEWELRY", "SUIT",
+                "SKIN", "COMPETEAMOUNT", "BUFFA0", "BUFFA1", "BUFFA2", "BUFFB0", "BUFFB1", "BUFFB2", "FIRSTMONEY", "SECONDMONEY", "ACHIEVEPOINT" };
+            foreach (string key in ints) PlayerPrefs.SetInt("GC_" + key, 0);
+            PlayerPrefs.SetInt("GC_USERID", user);
+            PlayerPrefs.SetString("GC_USERNAME", "user" + user);
+            PlayerPrefs.SetString("GC_3DGAME_NAME", "玩家" + user);
+            PlayerPrefs.SetString("GC_ACHIEVENAME", "");
+            PlayerPrefs.SetString("GC_USERTOKEN", token);
+            PlayerPrefs.SetInt("GC_ROOMTYPEID", roomType);
+            byte[] ip = System.Net.Dns.GetHostAddresses(signupHost)[0].MapToIPv4().GetAddressBytes();
+            uint packed = (uint)(ip[0] | ip[1] << 8 | ip[2] << 16 | ip[3] << 24);
+            PlayerPrefs.SetInt("GC_SIGNUP_COUNT", 1);
+            PlayerPrefs.SetString("GC_SIGNUP_ITEM0", GAME_ID + " " + roomType + " 1 " + packed + " " + signupPort + " 0 24");
+            PlayerPrefs.Save();
         }
 
         // ResourceManager lower-cases every path, so the folder must be reachable that way too.
@@ -100,7 +124,8 @@ namespace MfcClient
                 case UNITY_UPDATE: case UNITY_SEC_IMP_UPDATE: case UNITY_IMP_UPDATE:
                     // MFC_UPDATE, MFC_SEC_IMP_UPDATE and MFC_IMP_UPDATE share the request's ordinal.
                     if (File.Exists(Path.Combine(WebRoot, payload))) Reply(id, payload);
-                    else Reply(id == UNITY_UPDATE ? MFC_UPDATE_ERROR : id == UNITY_SEC_IMP_UPDATE ? MFC_SEC_IMP_UPDATE_ERROR : MFC_IMP_UPDATE_ERROR, payload);
+                    else { Console.Error.WriteLine("[centre] missing " + payload); }
+                    if (!File.Exists(Path.Combine(WebRoot, payload))) Reply(id == UNITY_UPDATE ? MFC_UPDATE_ERROR : id == UNITY_SEC_IMP_UPDATE ? MFC_SEC_IMP_UPDATE_ERROR : MFC_IMP_UPDATE_ERROR, payload);
                     break;
                 case UNITY_FILE_CHECK: Reply(File.Exists(Path.Combine(WebRoot, payload)) ? MFC_FILE_CHECK_OK : MFC_FILE_CHECK_ERROR, payload); break;
                 case UNITY_CONFIG_REQ: Reply(MFC_CONFIG_RES, ConfigFile != null && File.Exists(ConfigFile) ? File.ReadAllText(ConfigFile) : ""); break;

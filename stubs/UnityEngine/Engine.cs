@@ -199,8 +199,10 @@ namespace UnityEngine
         public Object asset { get; internal set; }
     }
 
-    // A placeholder bundle: the file's first line names the main asset's type; for a GameObject the
-    // next lines name its child objects. The main asset is a blank asset of that type.
+    // A placeholder bundle: the file's first line names the main asset's type (and its name); for a
+    // GameObject the next lines name its child objects ("path/name") and, after "+", the components
+    // of the object or of the root ("+MeshRenderer", "hand +Animation"). The main asset is a blank
+    // asset of that type.
     public class AssetBundle : Object
     {
         public Object mainAsset { get; private set; }
@@ -217,9 +219,10 @@ namespace UnityEngine
         {
             if (binary == null) return null;
             string[] lines = System.Text.Encoding.UTF8.GetString(binary).Replace("\r", "").Split('\n');
-            string type = lines[0].Trim();
-            Object asset = CreateAsset(type, lines);
+            string[] head = lines[0].Trim().Split(' ');
+            Object asset = CreateAsset(head[0], lines);
             if (asset == null) return null;
+            if (head.Length > 1) asset.name = head[1];
             AssetBundle b = new AssetBundle();
             b.mainAsset = asset;
             return b;
@@ -239,16 +242,36 @@ namespace UnityEngine
                     GameObject go = new GameObject("placeholder", false);
                     for (int i = 1; i < lines.Length; i++)
                     {
-                        string child = lines[i].Trim();
-                        if (child.Length == 0) continue;
-                        Transform parent = go.transform;
-                        int slash = child.LastIndexOf('/');
-                        if (slash > 0) { parent = go.transform.Find(child.Substring(0, slash)) ?? go.transform; child = child.Substring(slash + 1); }
-                        new GameObject(child, false).transform.SetParentRaw(parent);
+                        string[] parts = lines[i].Trim().Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+                        if (parts.Length == 0) continue;
+                        GameObject target = go;
+                        if (!parts[0].StartsWith("+"))
+                        {
+                            Transform parent = go.transform;
+                            string child = parts[0];
+                            int slash = child.LastIndexOf('/');
+                            if (slash > 0) { parent = go.transform.Find(child.Substring(0, slash)) ?? go.transform; child = child.Substring(slash + 1); }
+                            target = new GameObject(child, false);
+                            target.transform.SetParentRaw(parent);
+                        }
+                        foreach (string p in parts)
+                            if (p.StartsWith("+")) target.AddComponent(ComponentType(p.Substring(1)));
                     }
                     return go;
             }
             return null;
+        }
+
+        static Type ComponentType(string name)
+        {
+            foreach (System.Reflection.Assembly a in AppDomain.CurrentDomain.GetAssemblies())
+            {
+                Type[] types;
+                try { types = a.GetTypes(); } catch (System.Reflection.ReflectionTypeLoadException) { continue; }
+                foreach (Type t in types)
+                    if (t.Name == name && typeof(Component).IsAssignableFrom(t)) return t;
+            }
+            throw new ArgumentException("no component type " + name);
         }
 
         public Object Load(string name) { return mainAsset; }

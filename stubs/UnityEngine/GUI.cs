@@ -85,7 +85,7 @@ namespace UnityEngine
         public void Draw(Rect position, GUIContent content, bool isHover, bool isActive, bool on, bool hasKeyboardFocus) { GUI.Text(content == null ? null : content.text); }
     }
 
-    // Any style name gives a style.
+    // Any style name gives a style, with a blank background image as a placeholder skin's would have.
     public class GUISkin : ScriptableObject
     {
         Dictionary<string, GUIStyle> m_styles = new Dictionary<string, GUIStyle>();
@@ -100,7 +100,12 @@ namespace UnityEngine
         public GUIStyle GetStyle(string name)
         {
             GUIStyle s;
-            if (!m_styles.TryGetValue(name ?? "", out s)) { s = new GUIStyle { name = name ?? "" }; m_styles[s.name] = s; }
+            if (!m_styles.TryGetValue(name ?? "", out s))
+            {
+                s = new GUIStyle { name = name ?? "" };
+                s.normal.background = new Texture2D(100, 20);
+                m_styles[s.name] = s;
+            }
             return s;
         }
         public GUIStyle FindStyle(string name) { return GetStyle(name); }
