@@ -340,9 +340,7 @@ public class AutoServer : MonoBehaviour
 				List<int> ptempList = m_TableItem.pPlayers[i].cHandCards;
 				for (int j = 0; j < ptempList.Count; j++)
 				{
-                    // The hands are laid out 13 slots per seat here, while CheckHuReq uses 14 per
-                    // seat.
-                    result.cHandCards[i * 13 + j] = (SByte)ptempList[j];
+                    result.cHandCards[i * 14 + j] = (SByte)ptempList[j];
 				}
 			}
             Send((byte)MsgTypeDef.MSG_GAMERESULT_NOTICE, result);
@@ -381,7 +379,7 @@ public class AutoServer : MonoBehaviour
 
 	public void HandleAuthenReq()
 	{
-
+		m_cMainLogic.OnAuthenOK();
 	}
 
     public void HandleSitDownReq(byte id, object entry, int player)
@@ -394,7 +392,20 @@ public class AutoServer : MonoBehaviour
         }
         SitDownResDef res = new SitDownResDef();
         res.cError = 0;
-        Send((byte)MsgTypeDef.MSG_SITDOWN_RES, res);
+        res.cTableNumExtra = 1;
+        res.cPlayerNum = 4;
+        // The table follows the reply: the local player on seat 1, the automatic seats around it.
+        List<byte> msg = new List<byte>(NetClient.ConvertToByte(res));
+        for (int i = 0; i < 4; i++)
+        {
+            PlayerInfoDef p = new PlayerInfoDef();
+            p.cTableNumExtra = (SByte)i;
+            p.iUserID = i == 1 ? AppInfo.iUserID : i + 1;
+            p.szNickName = i == 1 ? m_cMainLogic.m_pTablePlayer[1].szNickName : MainLogic.PLAYER_NAME[i];
+            p.cSexType = (byte)(i == 1 ? m_cMainLogic.m_pTablePlayer[1].cSexType : i % 2);
+            msg.AddRange(NetClient.ConvertToByte(p));
+        }
+        m_cSendQueue.Enqueue(new SendMsgItem((byte)MsgTypeDef.MSG_SITDOWN_RES, msg.ToArray(), msg.Count));
     }
 
     /// <summary>
@@ -423,44 +434,45 @@ public class AutoServer : MonoBehaviour
     }
 
     /// <summary>
-    /// The dealer's flowers are replaced first. Later seats follow through SimulateDealFlower and
-    /// HandleNextFlowerReq until the turn returns to the dealer.
+    /// Every seat's flowers are replaced, the dealer's first, and one message tells the client all
+    /// of them (eight slots a seat); then the dealer draws.
     /// </summary>
     public void CallBackDealOk()
     {
-		int iFlowerNum = 0;
         DealFlowerServerDef pBu = new DealFlowerServerDef();
-        m_TableItem.cCurDealBuHuaPlayer = m_TableItem.iMainPlayer;
-        for (int i = m_TableItem.pPlayers[m_TableItem.cCurDealBuHuaPlayer].cHandCards.Count - 1; i >= 0; i--)
-		{
-            if (IsFlowerCard(m_TableItem.pPlayers[m_TableItem.cCurDealBuHuaPlayer].cHandCards[i]))
+        for (int k = 0; k < 4; k++)
+        {
+            int seat = (m_TableItem.iMainPlayer + k) % 4;
+            int iFlowerNum = 0;
+            for (int i = m_TableItem.pPlayers[seat].cHandCards.Count - 1; i >= 0; i--)
             {
-                iFlowerNum++;
-                m_TableItem.pPlayers[m_TableItem.cCurDealBuHuaPlayer].cFlowerCards.Add(m_TableItem.pPlayers[m_TableItem.cCurDealBuHuaPlayer].cHandCards[i]);
-                m_TableItem.pPlayers[m_TableItem.cCurDealBuHuaPlayer].cHandCards.RemoveAt(i);
+                if (IsFlowerCard(m_TableItem.pPlayers[seat].cHandCards[i]))
+                {
+                    iFlowerNum++;
+                    m_TableItem.pPlayers[seat].cFlowerCards.Add(m_TableItem.pPlayers[seat].cHandCards[i]);
+                    m_TableItem.pPlayers[seat].cHandCards.RemoveAt(i);
+                }
             }
-		}
 
-		for (int i = 0; i < iFlowerNum; i++)
-		{
-            pBu.cFlowerCard[i] = (SByte)m_TableItem.pPlayers[m_TableItem.cCurDealBuHuaPlayer].cFlowerCards[i];
-            for (int j = m_cAllCard.Count - 1; j >= 0; j--)
-			{
-				if (!IsFlowerCard(m_cAllCard[j]))
-				{
-                    pBu.cChangeCard[i] = (SByte)m_cAllCard[j];
-					m_TableItem.pPlayers[m_TableItem.cCurDealBuHuaPlayer].cHandCards.Add(m_cAllCard[j]);
-					m_cAllCard.RemoveAt(j);
-					break;
-				}
-			}
-		}
+            for (int i = 0; i < iFlowerNum; i++)
+            {
+                pBu.cFlowerCard[8 * seat + i] = (SByte)m_TableItem.pPlayers[seat].cFlowerCards[i];
+                for (int j = m_cAllCard.Count - 1; j >= 0; j--)
+                {
+                    if (!IsFlowerCard(m_cAllCard[j]))
+                    {
+                        pBu.cChangeCard[8 * seat + i] = (SByte)m_cAllCard[j];
+                        m_TableItem.pPlayers[seat].cHandCards.Add(m_cAllCard[j]);
+                        m_cAllCard.RemoveAt(j);
+                        break;
+                    }
+                }
+            }
+        }
         Send((byte)MsgTypeDef.MSG_DEALFLOWER_SERVER, pBu);
-		if (m_TableItem.cCurDealBuHuaPlayer != 1)
-		{
-			SimulateDealFlower(pBu);
-		}
-	}
+        m_TableItem.iCurSendPlayer = m_TableItem.iMainPlayer;
+        DispatchCard(true);
+    }
 
     /// <summary>
     /// Deals 13 tiles to each seat from the front of the wall, so 52 of the 144 tiles are used.
@@ -543,7 +555,7 @@ public class AutoServer : MonoBehaviour
         def.iRoundNum = m_TableItem.iRoundNum;
         def.cRoomType = 0;
 		m_TableItem.cCurDealBuHuaPlayer = (SByte)m_TableItem.iMainPlayer;
-        def.iTime = 1;
+        def.iTime = IPAddress.HostToNetworkOrder(1);
         def.iDiMoney = TAI_FEN;
         def.iEachTaiMoney = TAI_FEN;
         Send((byte)MsgTypeDef.MSG_DICE_NOTICE, def);
@@ -759,8 +771,8 @@ public class AutoServer : MonoBehaviour
                 {
                     continue;
                 }
-                sp.cCards[0] = JudgeCard.MakeCardNumToChar(other.chiCard[i]);
-                sp.cCards[1] = JudgeCard.MakeCardNumToChar(other.chiCard[i + 1]);
+                sp.cCards[0] = JudgeCard.MakeCardNumToChar(other.chiCard[i * 2]);
+                sp.cCards[1] = JudgeCard.MakeCardNumToChar(other.chiCard[i * 2 + 1]);
                 break;
             }
         }
@@ -896,9 +908,7 @@ public class AutoServer : MonoBehaviour
                 {
                     def.iMoneyResult[i] = -1 * (DI_FEN + TAI_FEN * iTotalNormalFan);
                 }
-                // The scores are written in network byte order because the client decodes this
-                // message as if it came from the server.
-                def.iMoneyResult[i] = IPAddress.HostToNetworkOrder(def.iMoneyResult[i]);
+                def.iAmountResult[i] = def.iMoneyResult[i];
             }
 
             Send((byte)MsgTypeDef.MSG_GAMERESULT_NOTICE, def);
@@ -957,7 +967,7 @@ public class AutoServer : MonoBehaviour
                 {
                     def.iMoneyResult[i] = -1 * (DI_FEN + TAI_FEN * iTotalNormalFan);
                 }
-                def.iMoneyResult[i] = IPAddress.HostToNetworkOrder(def.iMoneyResult[i]);
+                def.iAmountResult[i] = def.iMoneyResult[i];
             }
 
             Send((byte)MsgTypeDef.MSG_GAMERESULT_NOTICE, def);

@@ -200,11 +200,12 @@ public class MainLogic : CompeteLogic
     {
         SignupManager signup = (SignupManager)GetSignupManager();
         signup.enabled = false;
+        // Offline there is no signup: AutoServer plays the server.
         while ((m_newSkin = NewSkinScript.Instance()) == null || PackDlg.Instance() == null)
             yield return 0;
         if (!OnBeforeStart() || !ReadGameInfo())
             yield break;
-        signup.enabled = true;
+        signup.enabled = !AUTO_PLAY_VERSION;
 
         m_curLoader = XmlSceneLoader.LoadSceneByName(m_strLevelName);
         IResource config = ResourceManager.Instance().LoadLobbyAssets("level1/config/room.xml");
@@ -212,7 +213,7 @@ public class MainLogic : CompeteLogic
         IResource[] hand = new IResource[4];
         for (int i = 0; i < hand.Length; i++)
             hand[i] = ResourceManager.Instance().LoadLobbyAssets(PathConfig.GetHandPath(i >= 2, i % 2 == 0, 0));
-        while (!signup.IsInit() || !config.m_bIsLoaded || !mj.m_bIsLoaded || !Array.TrueForAll(hand, h => h.m_bIsLoaded))
+        while (!(signup.IsInit() || AUTO_PLAY_VERSION) || !config.m_bIsLoaded || !mj.m_bIsLoaded || !Array.TrueForAll(hand, h => h.m_bIsLoaded))
             yield return 0;
         if (!ReadCompeteConfig(config))
             yield break;
@@ -3516,7 +3517,7 @@ public class MainLogic : CompeteLogic
         }
         
         AppInfo.iGameState = 0;
-        m_newSkin.ShowStartBtn(false);
+        m_newSkin.ShowStartBtn(true);
 	}
 
     /// <summary>
@@ -5076,7 +5077,7 @@ public class MainLogic : CompeteLogic
 
     public void SetAutoPlayTimer(int seconds)
     {
-        m_fLastClockAbsTime = DateTime.Now.Ticks;
+        m_fLastClockAbsTime = (long)(Time.realtimeSinceStartup * 10000000);
         m_iClockCount = seconds;
         NewSkinScript.Instance().SetClockCount(m_iClockCount);
         if (IsInvoking("OnAutoPlayTimer"))
@@ -5100,12 +5101,12 @@ public class MainLogic : CompeteLogic
     }
 
     /// <summary>
-    /// Counts down by real elapsed seconds measured in ticks (10,000,000 per second) so slow frames
-    /// do not stretch the timer. Jumps of 5 s or more either way count as one second.
+    /// Counts down by real elapsed seconds (Unity's real-time clock) measured in ticks (10,000,000
+    /// per second) so slow frames do not stretch the timer. Jumps of 5 s or more either way count as one second.
     /// </summary>
     public void OnAutoPlayTimer()
     {
-        long curTime = DateTime.Now.Ticks;
+        long curTime = (long)(Time.realtimeSinceStartup * 10000000);
         int d = (int) ((curTime - m_fLastClockAbsTime)/10000000);//unit: seconds
         if (d <= -5 || d >= 5)
         {
