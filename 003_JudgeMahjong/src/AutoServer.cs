@@ -344,6 +344,8 @@ public class AutoServer : MonoBehaviour
 				}
 			}
             Send((byte)MsgTypeDef.MSG_GAMERESULT_NOTICE, result);
+            // The next hand starts once the client has shown the result and goes on.
+            OnRecv((byte)MsgTypeDef.MSG_READY_REQ, new ReadyReqDef(), 1);
 			return;
 		}
 
@@ -734,9 +736,14 @@ public class AutoServer : MonoBehaviour
         {
             sendboy.cCard = (SByte)searchResult;
         }
-        else
+        else if (svr.cCard != 0)
         {
             sendboy.cCard = svr.cCard;
+        }
+        else
+        {
+            // After a claim nothing was drawn: the last tile of the hand goes.
+            sendboy.cCard = (SByte)(int)arrayList[arrayList.Count - 1];
         }
         OnRecv((byte)MsgTypeDef.MSG_SENDCARDS_REQ, sendboy, m_TableItem.iCurSendPlayer);
     }
@@ -872,7 +879,7 @@ public class AutoServer : MonoBehaviour
 			def.cPaoNumExtra = -1;
 			def.bLiuJu = 0;
 			def.cHuNumExtra = (SByte)iCurPlayer;
-			def.cFanResult = hureq.cFanResult;
+			def.cFanResult = (sbyte[])hureq.cFanResult.Clone();
 
 			for (int i = 0; i < 4; i++)
 			{
@@ -912,6 +919,7 @@ public class AutoServer : MonoBehaviour
             }
 
             Send((byte)MsgTypeDef.MSG_GAMERESULT_NOTICE, def);
+            OnRecv((byte)MsgTypeDef.MSG_READY_REQ, new ReadyReqDef(), 1);
 		}
 		else
 		{
@@ -932,7 +940,7 @@ public class AutoServer : MonoBehaviour
 			def.cPaoNumExtra = (SByte)m_TableItem.iCurSendPlayer;
 			def.bLiuJu = 0;
 			def.cHuNumExtra = (SByte)iCurPlayer;
-			def.cFanResult = otherReq.cFanResult;
+			def.cFanResult = (sbyte[])otherReq.cFanResult.Clone();
 
 			for (int i = 0; i < 4; i++)
 			{
@@ -971,6 +979,7 @@ public class AutoServer : MonoBehaviour
             }
 
             Send((byte)MsgTypeDef.MSG_GAMERESULT_NOTICE, def);
+            OnRecv((byte)MsgTypeDef.MSG_READY_REQ, new ReadyReqDef(), 1);
         }
 	}
 

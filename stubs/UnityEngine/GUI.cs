@@ -142,6 +142,8 @@ namespace UnityEngine
 
         internal static void Text(string text) { UnityPlayer.Draw(text); }
         static string Of(GUIContent c) { return c == null ? "" : c.text; }
+        // An image label (no text, a named style) shows as <STYLE>.
+        static string Image(string text, GUIStyle style) { return string.IsNullOrEmpty(text) && style != null && style.name.Length > 0 ? "<" + style.name + ">" : text; }
         static bool Press(string text, GUIStyle style)
         {
             UnityPlayer.Draw(text != null && text.Length > 0 ? "[" + text + "]" : style != null && style.name.Length > 0 ? "[" + style.name + "]" : null);
@@ -149,7 +151,7 @@ namespace UnityEngine
         }
 
         public static void Label(Rect r, string text) { Text(text); }
-        public static void Label(Rect r, string text, GUIStyle style) { Text(text); }
+        public static void Label(Rect r, string text, GUIStyle style) { Text(Image(text, style)); }
         public static void Label(Rect r, GUIContent c) { Text(Of(c)); }
         public static void Label(Rect r, GUIContent c, GUIStyle style) { Text(Of(c)); }
         public static void Label(Rect r, Texture t) { }

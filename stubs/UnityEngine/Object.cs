@@ -205,11 +205,20 @@ namespace UnityEngine
             return list.ToArray();
         }
 
-        // A copy of the whole tree with copies of its components (not yet awake).
-        protected override Object Clone() { return CloneTree(null); }
-        GameObject CloneTree(Transform parent)
+        // A copy of the whole tree with copies of its components (not yet awake). References between
+        // the copied objects point into the copy, as Unity's do.
+        protected override Object Clone()
+        {
+            Dictionary<Object, Object> map = new Dictionary<Object, Object>();
+            GameObject copy = CloneTree(null, map);
+            foreach (Object o in map.Values)
+                if (o is MonoBehaviour) MonoBehaviour.Remap((MonoBehaviour)o, map);
+            return copy;
+        }
+        GameObject CloneTree(Transform parent, Dictionary<Object, Object> map)
         {
             GameObject go = new GameObject(name, false);
+            map[this] = go;
             go.tag = tag; go.layer = layer; go.m_bActive = m_bActive;
             go.m_components.Clear();
             foreach (Component c in m_components)
@@ -219,10 +228,11 @@ namespace UnityEngine
                 if (copy is Transform) { go.m_transform = (Transform)copy; go.m_transform.m_children = new List<Transform>(); go.m_transform.m_parent = null; }
                 if (copy is MonoBehaviour) ((MonoBehaviour)copy).m_bStarted = false;
                 copy.m_bAwoken = false;
+                map[c] = copy;
                 go.m_components.Add(copy);
             }
             if (parent != null) go.transform.SetParentRaw(parent);
-            foreach (Transform child in m_transform.m_children) child.gameObject.CloneTree(go.transform);
+            foreach (Transform child in m_transform.m_children) child.gameObject.CloneTree(go.transform, map);
             return go;
         }
 
@@ -347,6 +357,49 @@ namespace UnityEngine
         public void StopAllCoroutines() { UnityPlayer.StopCoroutines(this, null, null); }
 
         public static void print(object message) { Debug.Log(message); }
+
+        // As Unity's Instantiate: a new instance (field initializers run) with the fields Unity
+        // serializes copied: public or [SerializeField] fields of serializable types.
+        internal override object CloneComponent()
+        {
+            MonoBehaviour copy = (MonoBehaviour)Activator.CreateInstance(GetType(), true);
+            foreach (FieldInfo f in SerializedFields(GetType()))
+            {
+                object v = f.GetValue(this);
+                if (v is Array) v = ((Array)v).Clone();
+                else if (v is IList && v.GetType().IsGenericType) v = Activator.CreateInstance(v.GetType(), v);
+                f.SetValue(copy, v);
+            }
+            copy.enabled = enabled;
+            return copy;
+        }
+
+        internal static void Remap(MonoBehaviour mb, Dictionary<Object, Object> map)
+        {
+            foreach (FieldInfo f in SerializedFields(mb.GetType()))
+            {
+                Object o = f.GetValue(mb) as Object;
+                Object to;
+                if ((object)o != null && map.TryGetValue(o, out to)) f.SetValue(mb, to);
+            }
+        }
+
+        static IEnumerable<FieldInfo> SerializedFields(Type type)
+        {
+            for (Type t = type; t != typeof(MonoBehaviour); t = t.BaseType)
+                foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                    if ((f.IsPublic || f.IsDefined(typeof(SerializeField), false)) && !f.IsNotSerialized && !f.IsInitOnly && Serializable(f.FieldType))
+                        yield return f;
+        }
+
+        static bool Serializable(Type t)
+        {
+            if (t.IsArray) return t.GetArrayRank() == 1 && Serializable(t.GetElementType());
+            if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) return Serializable(t.GetGenericArguments()[0]);
+            return t.IsPrimitive || t.IsEnum || t == typeof(string) || typeof(Object).IsAssignableFrom(t)
+                || (t.Namespace == "UnityEngine" && t.IsValueType)
+                || (t.IsDefined(typeof(SerializableAttribute), false) && t.Assembly != typeof(object).Assembly);
+        }
     }
 
     public class ScriptableObject : Object
