@@ -220,7 +220,7 @@ namespace UnityEngine
             Input.s_mouseDown = false;
             if (s_click != null)
             {
-                if (Time.time - s_clickSince < 30) return;
+                if (Time.time - s_clickSince < 600) return;
                 Output("[input] nothing to click: " + s_click);
                 s_click = null;
             }

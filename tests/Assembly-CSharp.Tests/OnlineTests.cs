@@ -1,0 +1,67 @@
+using System.Collections.Generic;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using UnityEngine;
+using Xunit;
+
+public class OnlineTests
+{
+    static int FreePort()
+    {
+        TcpListener l = new TcpListener(IPAddress.Loopback, 0);
+        l.Start();
+        int port = ((IPEndPoint)l.LocalEndpoint).Port;
+        l.Stop();
+        return port;
+    }
+
+    // The server stand-in on free ports, and the Player's start against it.
+    static GameServer Start(string token, List<string> log, params int[] hand)
+    {
+        GameServer server = new GameServer { SignupPort = FreePort(), GamePort = FreePort(), Seed = 1, Log = log.Add };
+        server.Stacked.AddRange(hand);
+        server.Start();
+        // the links are static, as in a web player that starts anew each run
+        foreach (NetClient c in new[] { CommonData.m_cGameClient, CommonData.m_cNetAllStack }) { c.Disconnect(); c.LockDelayMsg(false); }
+        string dir = Directory.CreateTempSubdirectory().FullName;
+        Player.Start(Path.Combine(Game.Root, "webplayer"), Path.Combine(dir, "prefs.txt"), Path.Combine(dir, "config.txt"),
+            10001, token, 1, "127.0.0.1:" + server.SignupPort, false, false);
+        return server;
+    }
+
+    static void RunUntil(System.Func<bool> done)
+    {
+        for (int i = 0; i < 400 && !done(); i++) { UnityPlayer.Run(50); System.Threading.Thread.Sleep(2); }
+    }
+
+    [Fact]
+    public void LoginChainReachesTheTableAndAWrongTokenIsRefused()
+    {
+        List<string> log = new List<string>();
+        GameServer server = Start(GameServer.TokenOf(10001), log);
+        RunUntil(() => log.Contains("[server] hand dealt, dealer seat 0"));
+        server.Stop();
+        Assert.Equal("对手0", MainLogic.Instance().m_pTablePlayer[0].szNickName);
+        Assert.Contains("[server] competition starts, table seated", log);
+        Assert.True(CommonData.m_bGameConnected && CommonData.m_bAllStackConnected);
+
+        server = Start("wrong", log);
+        RunUntil(() => UnityPlayer.LastScreen.Contains("抱歉, 您的密码错误!"));
+        server.Stop();
+        Assert.Contains("抱歉, 您的密码错误!", UnityPlayer.LastScreen);
+    }
+
+    [Fact]
+    public void TheLocalPlayerWinsOnTheFirstDiscardOverTheNetwork()
+    {
+        // four concealed pungs waiting on the 9 of dots, which the dealer draws and discards
+        List<string> log = new List<string>();
+        GameServer server = Start(GameServer.TokenOf(10001), log, 0x12, 0x12, 0x12, 0x05, 0x05, 0x05, 0x27, 0x27, 0x27, 0x23, 0x23, 0x23, 0x09, 0x09);
+        UnityPlayer.Feed("click BTNHU");
+        RunUntil(() => UnityPlayer.LastScreen.Contains("<AccountHP>"));
+        server.Stop();
+        Assert.Contains("<AccountType12>", UnityPlayer.LastScreen);
+        Assert.Contains("[server] seat 1 wins, 66 fan", log);
+    }
+}
