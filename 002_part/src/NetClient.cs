@@ -35,6 +35,7 @@ public class NetClient
     Queue<NetMsg> m_queueMsg = new Queue<NetMsg>();
     Queue<int> m_queueState = new Queue<int>();
     bool m_bClosedByServer = false;
+    bool m_bClosedBySelf = false;
     bool m_bLocked = false;
 
     public void SetCallBack(ONNETMSG onMsg, ONDISCONNECT onDisconnect, ONNETSTATE onState)
@@ -53,6 +54,7 @@ public class NetClient
             session = ++m_iSession;
             m_queueMsg.Clear();
             m_bClosedByServer = false;
+            m_bClosedBySelf = false;
         }
         Thread t = new Thread(() => _connect(session, type, proxyIP, proxyPort, ip, port, proxyUser, proxyPassword));
         t.IsBackground = true;
@@ -134,11 +136,19 @@ public class NetClient
     }
 
     /// <summary>
-    /// Called every frame: connection results first, then the messages received, then a close by
-    /// the server once every message before it has been handed on.
+    /// Called every frame: a close by this side first, then connection results, the messages
+    /// received, and a close by the server once every message before it has been handed on.
     /// </summary>
     public void Update()
     {
+        bool closedBySelf;
+        lock (m_lock)
+        {
+            closedBySelf = m_bClosedBySelf;
+            m_bClosedBySelf = false;
+        }
+        if (closedBySelf && m_fOnDisconnect != null) m_fOnDisconnect(0);
+
         while (true)
         {
             int state;
@@ -222,6 +232,7 @@ public class NetClient
             m_queueMsg.Clear();
             m_queueState.Clear();
             m_bClosedByServer = false;
+            m_bClosedBySelf = s != null;
         }
         if (s != null)
         {

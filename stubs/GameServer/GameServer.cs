@@ -20,6 +20,8 @@ public class GameServer
     public int SignupPort = 9100, GamePort = 9200;
     public sbyte SignupError = SIGNUPSERVER_USER_ERROR.SIGNUPSERVER_USER_ERROR_SUCCESS;
     public sbyte AuthenError = ARD_COMMON_AUTHEN_ERROR.ARD_COMMON_OK;
+    // How many of the listed game servers (the first ones) answer that the room is full.
+    public int FullServers = 0;
     public int Seed = Environment.TickCount;
     // A stacked deal (tile bytes): the local player's 13 tiles, then the first tile drawn in the hand.
     public List<int> Stacked = new List<int>();
@@ -131,8 +133,9 @@ public class GameServer
     void OnSignup(Link link, byte type, byte[] body)
     {
         if (type != COMMON_MESSAGE_ID.COMMON_MESSAGE_ID_ARD_USER_SIGNUP_REQ) return;
-        List<byte> list = new List<byte>(XConvert.ToByte(new SignupGameServerListNoticeDef { iGameServerCount = 1 }));
-        list.AddRange(XConvert.ToByte(new SignupGameServerItemDef { iGameServerID = 1, iIP1 = Packed(IPAddress.Loopback), iPort1 = GamePort, iMaxPlayerNum = 4 }));
+        List<byte> list = new List<byte>(XConvert.ToByte(new SignupGameServerListNoticeDef { iGameServerCount = FullServers + 1 }));
+        for (int i = 0; i <= FullServers; i++)
+            list.AddRange(XConvert.ToByte(new SignupGameServerItemDef { iGameServerID = i + 1, iIP1 = Packed(IPAddress.Loopback), iPort1 = GamePort, iMaxPlayerNum = 4 }));
         link.Send(COMMON_MESSAGE_ID.COMMON_MESSAGE_ID_ARD_GAMESERVER_LIST_NOTIC, list.ToArray());
         link.Send(COMMON_MESSAGE_ID.COMMON_MESSAGE_ID_ARD_USER_SIGNUP_RES,
             new UserSignUpResDef { cError = SignupError, iIP1 = Packed(IPAddress.Loopback), iPort1 = GamePort });
@@ -142,10 +145,13 @@ public class GameServer
     // The token the lobby hands over for a user.
     public static string TokenOf(int user) { return "token" + user; }
 
-    AuthenResDef Authen(byte[] body)
+    int m_iAuthens;
+
+    AuthenResDef Authen(byte[] body, bool game)
     {
         AuthenReqDef req = XConvert.ToObject<AuthenReqDef>(body);
         sbyte error = AuthenError;
+        if (game && m_iAuthens++ < FullServers) error = ARD_COMMON_AUTHEN_ERROR.ARD_COMMON_AUTHEN_ERROR_ROOM_FULL;
         if (error == 0 && req.szUserToken != TokenOf(req.iUserID)) error = ARD_COMMON_AUTHEN_ERROR.ARD_COMMON_AUTHEN_ERROR_PASSWORD;
         m_iUserID = req.iUserID;
         Log("[server] authen user " + req.iUserID + (error != 0 ? " error " + error : " ok"));
@@ -158,7 +164,7 @@ public class GameServer
         {
             case COMMON_MESSAGE_ID.COMMON_MESSAGE_ID_AUTHEN_REQ:
                 m_game = link;
-                link.Send(COMMON_MESSAGE_ID.COMMON_MESSAGE_ID_AUTHEN_RES, Authen(body));
+                link.Send(COMMON_MESSAGE_ID.COMMON_MESSAGE_ID_AUTHEN_RES, Authen(body, true));
                 break;
             case OP_READY_REQ:
                 Deal();
@@ -186,7 +192,7 @@ public class GameServer
     void OnCompete(Link link, byte type, byte[] body)
     {
         if (type != COMMON_MESSAGE_ID.COMMON_MESSAGE_ID_AUTHEN_REQ || m_game == null) return;
-        if (Authen(body).cError != 0) return;
+        if (Authen(body, false).cError != 0) return;
         link.Send(215, new CompeteWaitPlayerNumNoticeDef { iCurWaitPlayerNum = 4 });
         // The table is full: the competition starts and the player is seated with three others.
         m_game.Send(COMMON_MESSAGE_ID.COMMON_MESSAGE_ID_3D_START_COMPLETE_NOTICE, new CompeteStateNoticeDef { iState = 1 });
@@ -477,6 +483,7 @@ public class GameServer
                 case "--seed": server.Seed = int.Parse(v); break;
                 case "--signup-error": server.SignupError = sbyte.Parse(v); break;
                 case "--authen-error": server.AuthenError = sbyte.Parse(v); break;
+                case "--full": server.FullServers = int.Parse(v); break;
                 case "--hand": foreach (string t in v.Split(',')) server.Stacked.Add(Convert.ToInt32(t, 16)); break;
             }
         }

@@ -125,9 +125,11 @@ namespace UnityEngine
             return null;
         }
 
+        // Each distinct exception is printed once (an OnGUI that throws would throw every frame).
         internal static void Report(Exception e)
         {
             Exceptions.Add(e);
+            if (Exceptions.FindAll(x => x.GetType() == e.GetType() && x.StackTrace == e.StackTrace).Count > 1) return;
             Output("[exception] " + e.GetType().Name + ": " + e.Message + "\n" + e.StackTrace);
         }
 

@@ -14,10 +14,10 @@ public class OfflineTests
         Player.Start(Path.Combine(Game.Root, "webplayer"), Path.Combine(dir, "prefs.txt"), Path.Combine(dir, "config.txt"),
             10001, "token", 1, "127.0.0.1:1", true, false);
         UnityPlayer.Feed("click BtnConfirm");
-        // the winner's mark on the result, or the drawn game's
-        UnityPlayer.Run(40000, () => UnityPlayer.LastScreen.Contains("<AccountHP>") || UnityPlayer.LastScreen.Contains("<LIUJU_FRONT>"));
+        // the winner's fans on the result, or the drawn game's continue button
+        UnityPlayer.Run(40000, () => UnityPlayer.LastScreen.Contains("<AccountType") || UnityPlayer.LastScreen.Contains("[AccountBtnContinue]"));
         string result = UnityPlayer.LastScreen;
-        Assert.True(result.Contains("<AccountType") || result.Contains("[AccountBtnContinue]"), result);
+        Assert.True(result.Contains("<AccountHP>") || result.Contains("<LIUJU_FRONT>"), result);
 
         // The result closes by itself (continue) and the next hand is dealt.
         UnityPlayer.Feed("click AccountBtnContinue");

@@ -19,14 +19,19 @@ public class OnlineTests
     // The server stand-in on free ports, and the Player's start against it.
     static GameServer Start(string token, List<string> log, params int[] hand)
     {
-        GameServer server = new GameServer { SignupPort = FreePort(), GamePort = FreePort(), Seed = 1, Log = log.Add };
+        return Start(token, 1, 0, log, hand);
+    }
+
+    static GameServer Start(string token, int room, int fullServers, List<string> log, params int[] hand)
+    {
+        GameServer server = new GameServer { SignupPort = FreePort(), GamePort = FreePort(), Seed = 1, Log = log.Add, FullServers = fullServers };
         server.Stacked.AddRange(hand);
         server.Start();
         // the links are static, as in a web player that starts anew each run
         foreach (NetClient c in new[] { CommonData.m_cGameClient, CommonData.m_cNetAllStack }) { c.Disconnect(); c.LockDelayMsg(false); }
         string dir = Directory.CreateTempSubdirectory().FullName;
         Player.Start(Path.Combine(Game.Root, "webplayer"), Path.Combine(dir, "prefs.txt"), Path.Combine(dir, "config.txt"),
-            10001, token, 1, "127.0.0.1:" + server.SignupPort, false, false);
+            10001, token, room, "127.0.0.1:" + server.SignupPort, false, false);
         return server;
     }
 
@@ -36,7 +41,7 @@ public class OnlineTests
     }
 
     [Fact]
-    public void LoginChainReachesTheTableAndAWrongTokenIsRefused()
+    public void LoginChainReachesTheTableRetriesAFullServerAndRefusesAWrongToken()
     {
         List<string> log = new List<string>();
         GameServer server = Start(GameServer.TokenOf(10001), log);
@@ -45,6 +50,13 @@ public class OnlineTests
         Assert.Equal("对手0", MainLogic.Instance().m_pTablePlayer[0].szNickName);
         Assert.Contains("[server] competition starts, table seated", log);
         Assert.True(CommonData.m_bGameConnected && CommonData.m_bAllStackConnected);
+
+        // a practice room walks the server list: the first answers that the room is full
+        log.Clear();
+        server = Start(GameServer.TokenOf(10001), 2, 1, log);
+        RunUntil(() => log.Contains("[server] competition starts, table seated"));
+        server.Stop();
+        Assert.Equal(new[] { "[server] authen user 10001 error 2", "[server] authen user 10001 ok" }, log.FindAll(l => l.Contains("authen")).GetRange(0, 2));
 
         server = Start("wrong", log);
         RunUntil(() => UnityPlayer.LastScreen.Contains("抱歉, 您的密码错误!"));
@@ -59,7 +71,7 @@ public class OnlineTests
         List<string> log = new List<string>();
         GameServer server = Start(GameServer.TokenOf(10001), log, 0x12, 0x12, 0x12, 0x05, 0x05, 0x05, 0x27, 0x27, 0x27, 0x23, 0x23, 0x23, 0x09, 0x09);
         UnityPlayer.Feed("click BTNHU");
-        RunUntil(() => UnityPlayer.LastScreen.Contains("<AccountHP>"));
+        RunUntil(() => UnityPlayer.LastScreen.Contains("<AccountType"));
         server.Stop();
         Assert.Contains("<AccountType12>", UnityPlayer.LastScreen);
         Assert.Contains("[server] seat 1 wins, 66 fan", log);
