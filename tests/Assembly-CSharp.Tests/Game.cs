@@ -20,6 +20,14 @@ static class Game
 
     public static GameCentre Centre;
 
+    // The Player's start, as the game centre starts the web player, with fresh PlayerPrefs and config.
+    public static void StartPlayer(bool offline, string signup = "127.0.0.1:1", string token = "token", int room = 1)
+    {
+        string dir = Directory.CreateTempSubdirectory().FullName;
+        Player.Start(Path.Combine(Root, "webplayer"), Path.Combine(dir, "prefs.txt"), Path.Combine(dir, "config.txt"),
+            10001, token, room, signup, offline, false);
+    }
+
     // A fresh page with the boot object's services (Updater, MessageBox, ResourceManager), run until ready.
     public static GameObject Boot()
     {

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.IO;
 using System.Reflection;
 using UnityEngine;
 using Xunit;
@@ -10,9 +9,7 @@ public class OfflineTests
     [Fact]
     public void OfflineHandRunsFromTheStartToTheResultAndContinueDealsTheNext()
     {
-        string dir = Directory.CreateTempSubdirectory().FullName;
-        Player.Start(Path.Combine(Game.Root, "webplayer"), Path.Combine(dir, "prefs.txt"), Path.Combine(dir, "config.txt"),
-            10001, "token", 1, "127.0.0.1:1", true, false);
+        Game.StartPlayer(true);
         UnityPlayer.Feed("click BtnConfirm");
         // the winner's fans on the result, or the drawn game's continue button
         UnityPlayer.Run(40000, () => UnityPlayer.LastScreen.Contains("<AccountType") || UnityPlayer.LastScreen.Contains("[AccountBtnContinue]"));

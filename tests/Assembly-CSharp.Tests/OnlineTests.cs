@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.IO;
 using System.Net;
 using System.Net.Sockets;
 using UnityEngine;
@@ -29,9 +28,7 @@ public class OnlineTests
         server.Start();
         // the links are static, as in a web player that starts anew each run
         foreach (NetClient c in new[] { CommonData.m_cGameClient, CommonData.m_cNetAllStack }) { c.Disconnect(); c.LockDelayMsg(false); }
-        string dir = Directory.CreateTempSubdirectory().FullName;
-        Player.Start(Path.Combine(Game.Root, "webplayer"), Path.Combine(dir, "prefs.txt"), Path.Combine(dir, "config.txt"),
-            10001, token, room, "127.0.0.1:" + server.SignupPort, false, false);
+        Game.StartPlayer(false, "127.0.0.1:" + server.SignupPort, token, room);
         return server;
     }
 

@@ -1,4 +1,3 @@
-using System.IO;
 using UnityEngine;
 using Xunit;
 
@@ -7,9 +6,7 @@ public class PlayerTests
     [Fact]
     public void StartLoadsTheGameSceneToTheSignupScreenAndItsQuitButtonEndsTheRun()
     {
-        string dir = Directory.CreateTempSubdirectory().FullName;
-        Player.Start(Path.Combine(Game.Root, "webplayer"), Path.Combine(dir, "prefs.txt"), Path.Combine(dir, "config.txt"),
-            10001, "token", 1, "127.0.0.1:1", false, false);
+        Game.StartPlayer(false);
         UnityPlayer.Run(600, () => UnityPlayer.LastScreen.Contains("[BTNlkcg]"));
         Assert.Equal("mj", Application.loadedLevelName);
 
