@@ -16,7 +16,7 @@ namespace MfcClient
             UNITY_QUIT = 5, UNITY_CONFIG_REQ = 13, UNITY_CONFIG_SAVE = 14, UNITY_RETURN_LOBBY = 15, UNITY_CHECK_SETUP = 16,
             UNITY_GAME_SETUP = 17, UNITY_GAME_VER = 18;
         // MFC_MESSAGE ordinals
-        const int MFC_READMD5 = 0, MFC_FILE_CHECK_OK = 4, MFC_CONFIG_RES = 7, MFC_UPDATE_ERROR = 9, MFC_SEC_IMP_UPDATE_ERROR = 10,
+        const int MFC_READMD5 = 0, MFC_FILE_CHECK_OK = 4, MFC_CLOSE_NOTIFY = 5, MFC_CONFIG_RES = 7, MFC_UPDATE_ERROR = 9, MFC_SEC_IMP_UPDATE_ERROR = 10,
             MFC_IMP_UPDATE_ERROR = 11, MFC_FILE_CHECK_ERROR = 12, MFC_CHECK_SETUP_OK = 14, MFC_GAME_SETUP_OK = 17, MFC_GAME_VER_OK = 19;
 
         const int GAME_ID = 10;
@@ -40,6 +40,13 @@ namespace MfcClient
             Application.absoluteURL = "file://" + WebRoot + "/index.html";
             Application.ExternalHandler = OnExternal;
             UnityPlayer.BeforeFrame = Deliver;
+            // "close": the user clicks the game centre window's close button.
+            UnityPlayer.HostInput = line =>
+            {
+                if (line != "close") return false;
+                Reply(MFC_CLOSE_NOTIFY, "");
+                return true;
+            };
         }
 
         /// <summary>

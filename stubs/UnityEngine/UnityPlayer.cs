@@ -20,6 +20,8 @@ namespace UnityEngine
         public static string LastScreen = "";
         // Called at the start of every frame (the host page answers here).
         public static Action BeforeFrame;
+        // Input lines for the host (for example the window's close button); true when taken.
+        public static Func<string, bool> HostInput;
 
         static List<GameObject> s_roots = new List<GameObject>();
         static List<MonoBehaviour> s_behaviours = new List<MonoBehaviour>();
@@ -209,7 +211,8 @@ namespace UnityEngine
         #endregion
 
         #region input
-        // One line of simulated input: "click STYLE_OR_TEXT", "key KEYCODE", "wait SECONDS", "mouse X Y".
+        // One line of simulated input: "click STYLE_OR_TEXT", "key KEYCODE", "wait SECONDS", "mouse X Y",
+        // or a line for the host.
         public static void Feed(string line)
         {
             if (line != null && line.Trim().Length > 0) s_input.Enqueue(line.Trim());
@@ -240,7 +243,7 @@ namespace UnityEngine
                     string[] xy = arg.Split(' ');
                     Input.mousePosition = new Vector3(float.Parse(xy[0]), float.Parse(xy[1]), 0);
                 }
-                else Output("[input] unknown: " + line);
+                else if (HostInput == null || !HostInput(line)) Output("[input] unknown: " + line);
             }
         }
 
