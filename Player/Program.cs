@@ -54,6 +54,7 @@ public static class Player
     {
         UnityPlayer.Reset();
         UnityPlayer.ShowLog = log;
+        UnityPlayer.MinFrameMs = offline ? 0 : 1;
         PlayerPrefs.FilePath = prefs;
         MainLogic.AUTO_PLAY_VERSION = offline;
         GameCentre centre = new GameCentre(webplayer, config, BOOT_OBJECT);

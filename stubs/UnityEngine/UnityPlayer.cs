@@ -20,6 +20,10 @@ namespace UnityEngine
         public static string LastScreen = "";
         // Called at the start of every frame (the host page answers here).
         public static Action BeforeFrame;
+        // A frame lasts at least this many real milliseconds, so that a server on this machine answers
+        // within a frame or two, as it would at the game's 50 frames a second.
+        public static int MinFrameMs = 0;
+        static System.Diagnostics.Stopwatch s_frameClock = System.Diagnostics.Stopwatch.StartNew();
         // Input lines for the host (for example the window's close button); true when taken.
         public static Func<string, bool> HostInput;
 
@@ -87,7 +91,7 @@ namespace UnityEngine
             s_roots.Clear(); s_behaviours.Clear(); s_invokes.Clear(); s_coroutines.Clear(); s_destroyLater.Clear();
             s_input.Clear(); s_click = null; s_keysDown.Clear(); s_waitUntil = 0;
             s_quitRequested = s_quitCancelled = HasQuit = false;
-            s_pendingLevel = null; LastScreen = ""; Exceptions.Clear();
+            s_pendingLevel = null; LastScreen = ""; Exceptions.Clear(); MinFrameMs = 0;
             Application.s_loadedLevelName = "";
         }
         #endregion
@@ -321,6 +325,8 @@ namespace UnityEngine
             }
 
             Time.Advance();
+            while (s_frameClock.ElapsedMilliseconds < MinFrameMs) System.Threading.Thread.Sleep(0);
+            s_frameClock.Restart();
         }
 
         static bool Runs(MonoBehaviour mb)

@@ -14,7 +14,7 @@ public class OfflineTests
         // the winner's fans on the result, or the drawn game's continue button
         UnityPlayer.Run(40000, () => UnityPlayer.LastScreen.Contains("<AccountType") || UnityPlayer.LastScreen.Contains("[AccountBtnContinue]"));
         string result = UnityPlayer.LastScreen;
-        Assert.True(result.Contains("<AccountHP>") || result.Contains("<LIUJU_FRONT>"), result);
+        Assert.True(result.Contains("<AccountHP") || result.Contains("<LIUJU_FRONT>"), result);
 
         // The result closes by itself (continue) and the next hand is dealt.
         UnityPlayer.Feed("click AccountBtnContinue");

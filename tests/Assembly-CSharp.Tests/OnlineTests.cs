@@ -34,7 +34,7 @@ public class OnlineTests
 
     static void RunUntil(System.Func<bool> done)
     {
-        for (int i = 0; i < 400 && !done(); i++) { UnityPlayer.Run(50); System.Threading.Thread.Sleep(2); }
+        for (int i = 0; i < 400 && !done(); i++) UnityPlayer.Run(50);
     }
 
     [Fact]
@@ -72,5 +72,19 @@ public class OnlineTests
         server.Stop();
         Assert.Contains("<AccountType12>", UnityPlayer.LastScreen);
         Assert.Contains("[server] seat 1 wins, 66 fan", log);
+    }
+
+    [Fact]
+    public void ClosingTheWindowAtTheTableEscapesAndQuits()
+    {
+        List<string> log = new List<string>();
+        GameServer server = Start(GameServer.TokenOf(10001), log);
+        RunUntil(() => log.Contains("[server] competition starts, table seated") && MainLogic.Instance().m_pTablePlayer[0] != null);
+        UnityPlayer.Feed("close");
+        UnityPlayer.Feed("click MessageBoxOK");
+        RunUntil(() => UnityPlayer.HasQuit);
+        server.Stop();
+        Assert.True(UnityPlayer.HasQuit);
+        Assert.Contains("[server] the player leaves the table", log);
     }
 }
