@@ -47,7 +47,6 @@ public class GameServer
     List<TcpListener> m_listeners = new List<TcpListener>();
     Link m_game;
     int m_iUserID;
-    string m_strNickName;
 
     // the table
     Random m_rand;
