@@ -93,11 +93,8 @@ public class NetClient
         {
             while (true)
             {
-                byte[] head = _read(s, HEAD_LEN);
-                if (head == null) break;
-                int len = BitConverter.ToInt32(head, 0);
-                byte[] body = len > 0 ? _read(s, len) : new byte[0];
-                if (body == null) break;
+                byte[] head = NetComm.NetProxy._read(s, HEAD_LEN);
+                byte[] body = NetComm.NetProxy._read(s, BitConverter.ToInt32(head, 0));
                 NetMsg msg = new NetMsg();
                 msg.type = head[4];
                 msg.body = body;
@@ -120,19 +117,6 @@ public class NetClient
             }
         }
         s.Close();
-    }
-
-    static byte[] _read(Socket s, int len)
-    {
-        byte[] buf = new byte[len];
-        int got = 0;
-        while (got < len)
-        {
-            int n = s.Receive(buf, got, len - got, SocketFlags.None);
-            if (n <= 0) return null;
-            got += n;
-        }
-        return buf;
     }
 
     /// <summary>

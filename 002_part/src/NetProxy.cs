@@ -42,7 +42,8 @@ public class NetProxy
 		}
 	}
 
-	static byte[] _read(Socket s, int len)
+	// Reads exactly len bytes; a closed connection throws.
+	internal static byte[] _read(Socket s, int len)
 	{
 		byte[] buf = new byte[len];
 		int got = 0;
