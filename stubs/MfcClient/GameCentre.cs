@@ -131,8 +131,11 @@ namespace MfcClient
                 case UNITY_UPDATE: case UNITY_SEC_IMP_UPDATE: case UNITY_IMP_UPDATE:
                     // MFC_UPDATE, MFC_SEC_IMP_UPDATE and MFC_IMP_UPDATE share the request's ordinal.
                     if (File.Exists(Path.Combine(WebRoot, payload))) Reply(id, payload);
-                    else { Console.Error.WriteLine("[centre] missing " + payload); }
-                    if (!File.Exists(Path.Combine(WebRoot, payload))) Reply(id == UNITY_UPDATE ? MFC_UPDATE_ERROR : id == UNITY_SEC_IMP_UPDATE ? MFC_SEC_IMP_UPDATE_ERROR : MFC_IMP_UPDATE_ERROR, payload);
+                    else
+                    {
+                        Console.Error.WriteLine("[centre] missing " + payload);
+                        Reply(id == UNITY_UPDATE ? MFC_UPDATE_ERROR : id == UNITY_SEC_IMP_UPDATE ? MFC_SEC_IMP_UPDATE_ERROR : MFC_IMP_UPDATE_ERROR, payload);
+                    }
                     break;
                 case UNITY_FILE_CHECK: Reply(File.Exists(Path.Combine(WebRoot, payload)) ? MFC_FILE_CHECK_OK : MFC_FILE_CHECK_ERROR, payload); break;
                 case UNITY_CONFIG_REQ: Reply(MFC_CONFIG_RES, ConfigFile != null && File.Exists(ConfigFile) ? File.ReadAllText(ConfigFile) : ""); break;
