@@ -409,16 +409,19 @@ namespace JudgeSpace
             return false;
         }
 
+        // The tiles left once the knitted straight of the pattern is taken, or null when one is missing.
+        static int[] _takeKnit(int[] c, int[] perm)
+        {
+            int[] rest = (int[])c.Clone();
+            for (int s = 0; s < 3; s++)
+                for (int k = 0; k < 3; k++)
+                    if (rest[s * 9 + perm[s] + k * 3]-- == 0) return null;
+            return rest;
+        }
+
         static bool _hasKnittedStraight(int[] c)
         {
-            foreach (int[] perm in PERM)
-            {
-                bool ok = true;
-                for (int s = 0; s < 3 && ok; s++)
-                    for (int k = 0; k < 3 && ok; k++) if (c[s * 9 + perm[s] + k * 3] == 0) ok = false;
-                if (ok) return true;
-            }
-            return false;
+            return Array.Exists(PERM, perm => _takeKnit(c, perm) != null);
         }
 
         // Each knitted straight with the rest as sets and a pair.
@@ -427,16 +430,8 @@ namespace JudgeSpace
             if (meldNum > 1) return;
             foreach (int[] perm in PERM)
             {
-                int[] rest = (int[])c.Clone();
-                bool ok = true;
-                for (int s = 0; s < 3 && ok; s++)
-                    for (int k = 0; k < 3 && ok; k++)
-                    {
-                        int t = s * 9 + perm[s] + k * 3;
-                        if (rest[t] == 0) ok = false;
-                        else rest[t]--;
-                    }
-                if (ok) _decompose(rest, found);
+                int[] rest = _takeKnit(c, perm);
+                if (rest != null) _decompose(rest, found);
             }
         }
 
@@ -780,11 +775,6 @@ namespace JudgeSpace
                     }
         }
 
-        static bool _has(List<int> chows, int tile)
-        {
-            return chows.Contains(tile);
-        }
-
         // The chow fans: the best combination of three or four chows, then the pairs of chows, each
         // chow joining at most one pair.
         static void _chowCombinations(int[] fans, List<Meld> sets, int pair)
@@ -809,7 +799,7 @@ namespace JudgeSpace
                     {
                         int c = 3 - a - b;
                         if (a == b || c < 0 || c == a || c == b) continue;
-                        if (_has(chows, a * 9) && _has(chows, a * 9 + 6) && _has(chows, b * 9) && _has(chows, b * 9 + 6) && pair == c * 9 + 4)
+                        if (chows.Contains(a * 9) && chows.Contains(a * 9 + 6) && chows.Contains(b * 9) && chows.Contains(b * 9 + 6) && pair == c * 9 + 4)
                         {
                             _add(fans, F.SAN_SE_SHUANG_LONG_HUI, 1);
                             return;
