@@ -19,7 +19,6 @@ namespace JudgeSpace
 
         public OtherSpecialReq(int dummy)
         {
-            bCanHu = 0; iChiNum = 0; iPengNum = 0; iGangNum = 0; iTotalNum = 0; iPengCard = -1; iGangCard = -1;
             chiCard = new int[6];
             cFanResult = new sbyte[JudgeCard.FAN_COUNT];
             Clear();

@@ -25,7 +25,6 @@ namespace JudgeSpace
 
         public SpecialCardsHuReq(int dummy)
         {
-            cIfHu = 0; iGangNum = 0; iPengGang = 0; iChiNum = 0; iPengCardNum = -1; iTingNum = 0;
             iGangCardNum = new int[4];
             iGangHandCardNum = new int[4];
             iChiCardNum = new int[6];
