@@ -200,11 +200,11 @@ public class MainLogic : CompeteLogic
     {
         SignupManager signup = (SignupManager)GetSignupManager();
         signup.enabled = false;
-        // Offline there is no signup: AutoServer plays the server.
         while ((m_newSkin = NewSkinScript.Instance()) == null || PackDlg.Instance() == null)
             yield return 0;
         if (!OnBeforeStart() || !ReadGameInfo())
             yield break;
+        // Offline there is no signup: AutoServer plays the server.
         signup.enabled = !AUTO_PLAY_VERSION;
 
         m_curLoader = XmlSceneLoader.LoadSceneByName(m_strLevelName);

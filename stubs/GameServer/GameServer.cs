@@ -464,7 +464,7 @@ public class GameServer
         else
             Log("[server] the wall is empty: a drawn game");
         m_game.Send((byte)MSG_ID.MSG_P2TR_GAMERESULT, res);
-        // The next hand follows when the client is ready again.
+        // The next hand follows at once: the client asks to be ready only when it sits down.
         Deal();
     }
     #endregion
