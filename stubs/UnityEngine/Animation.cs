@@ -9,24 +9,18 @@ namespace UnityEngine
 {
     public enum WrapMode { Default = 0, Once = 1, Clamp = 1, Loop = 2, PingPong = 4, ClampForever = 8 }
     public enum PlayMode { StopSameLayer = 0, StopAll = 4 }
-    public enum QueueMode { CompleteOthers = 0, PlayNow = 2 }
-    public enum AnimationBlendMode { Blend = 0, Additive = 1 }
 
     public class AnimationEvent
     {
         public float time;
         public string functionName;
         public string stringParameter;
-        public int intParameter;
-        public float floatParameter;
-        public Object objectReferenceParameter;
         public AnimationState animationState;
     }
 
     public class AnimationCurve
     {
         public static AnimationCurve Linear(float timeStart, float valueStart, float timeEnd, float valueEnd) { return new AnimationCurve { length = timeEnd }; }
-        public static AnimationCurve EaseInOut(float timeStart, float valueStart, float timeEnd, float valueEnd) { return new AnimationCurve { length = timeEnd }; }
         internal float length;
     }
 
@@ -34,11 +28,9 @@ namespace UnityEngine
     {
         internal List<AnimationEvent> m_events = new List<AnimationEvent>();
         public float length = 0.5f;
-        public float frameRate = 30;
         public WrapMode wrapMode;
         public void AddEvent(AnimationEvent e) { m_events.Add(e); m_events.Sort((a, b) => a.time.CompareTo(b.time)); }
         public void SetCurve(string relativePath, Type type, string propertyName, AnimationCurve curve) { if (curve != null && curve.length > length) length = curve.length; }
-        public void ClearCurves() { }
     }
 
     public class AnimationState
@@ -54,10 +46,7 @@ namespace UnityEngine
         public bool enabled;
         public int layer;
         public WrapMode wrapMode;
-        public AnimationBlendMode blendMode;
         public float length { get { return clip.length; } }
-        public float normalizedTime { get { return length > 0 ? time / length : 1; } set { time = value * length; } }
-        public void AddMixingTransform(Transform mix) { }
     }
 
     public class Animation : Behaviour, IEnumerable
@@ -66,7 +55,6 @@ namespace UnityEngine
         Dictionary<string, AnimationState> m_states = new Dictionary<string, AnimationState>();
         public AnimationClip clip;
         public WrapMode wrapMode;
-        public bool playAutomatically = true;
 
         public AnimationState this[string name] { get { return State(name); } }
 
@@ -100,7 +88,6 @@ namespace UnityEngine
             foreach (AnimationState s in new List<AnimationState>(m_states.Values)) if (s.clip == c) m_states.Remove(s.name);
         }
         public void RemoveClip(string name) { m_states.Remove(name); }
-        public int GetClipCount() { return m_states.Count; }
 
         public bool Play() { return Play(clip != null ? clip.name : "default"); }
         public bool Play(string name) { return Play(name, PlayMode.StopSameLayer); }
@@ -115,15 +102,8 @@ namespace UnityEngine
         public void CrossFade(string name) { Play(name); }
         public void CrossFade(string name, float fadeLength) { Play(name); }
         public void CrossFade(string name, float fadeLength, PlayMode mode) { Play(name); }
-        public AnimationState CrossFadeQueued(string name) { Play(name); return State(name); }
-        public AnimationState PlayQueued(string name) { Play(name); return State(name); }
-        public void Blend(string name) { }
-        public void Blend(string name, float weight, float fade) { }
         public void Stop() { foreach (AnimationState s in m_states.Values) { s.m_playing = false; s.enabled = false; } }
         public void Stop(string name) { State(name).m_playing = false; }
-        public void Rewind() { foreach (AnimationState s in m_states.Values) s.time = 0; }
-        public void Sample() { }
-        public bool IsPlaying(string name) { AnimationState s; return m_states.TryGetValue(name, out s) && s.m_playing; }
         public bool isPlaying { get { foreach (AnimationState s in m_states.Values) if (s.m_playing) return true; return false; } }
         public IEnumerator GetEnumerator() { return new List<AnimationState>(m_states.Values).GetEnumerator(); }
 

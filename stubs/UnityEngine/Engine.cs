@@ -16,10 +16,7 @@ namespace UnityEngine
         static float s_time;
         public static float time { get { return s_time; } }
         public static float realtimeSinceStartup { get { return s_time; } }
-        public static float timeSinceLevelLoad { get { return s_time; } }
         public static float deltaTime { get { return UnityPlayer.FRAME_TIME; } }
-        public static float fixedDeltaTime { get { return UnityPlayer.FRAME_TIME; } }
-        public static float timeScale = 1;
         public static int frameCount { get; private set; }
         internal static void Advance() { s_time += UnityPlayer.FRAME_TIME; frameCount++; }
     }
@@ -30,16 +27,10 @@ namespace UnityEngine
         public static RuntimePlatform platform = RuntimePlatform.WindowsWebPlayer;
         public static string absoluteURL = "";
         public static string dataPath = "";
-        public static string srcValue = "";
         public static int targetFrameRate = 50;
         public static ThreadPriority backgroundLoadingPriority = ThreadPriority.Normal;
-        public static bool isWebPlayer { get { return platform == RuntimePlatform.WindowsWebPlayer || platform == RuntimePlatform.OSXWebPlayer; } }
-        public static bool isEditor { get { return platform == RuntimePlatform.WindowsEditor || platform == RuntimePlatform.OSXEditor; } }
         public static bool isPlaying { get { return true; } }
-        public static bool runInBackground = true;
-        public static int levelCount { get { return 2; } }
         public static string loadedLevelName { get { return s_loadedLevelName; } }
-        public static int loadedLevel { get { return 0; } }
 
         // The host page: takes the script text of ExternalEval/ExternalCall (set by the game centre stand-in).
         public static Action<string> ExternalHandler;
@@ -62,15 +53,11 @@ namespace UnityEngine
 
         public static void Quit() { UnityPlayer.s_quitRequested = true; }
         public static void CancelQuit() { UnityPlayer.s_quitCancelled = true; }
-        public static void OpenURL(string url) { UnityPlayer.Log("[url] ", url); }
         public static void CaptureScreenshot(string file) { UnityPlayer.Log("[log] screenshot ", file); }
 
         public static bool CanStreamedLevelBeLoaded(string name) { return UnityPlayer.HasScene(name); }
         public static bool CanStreamedLevelBeLoaded(int index) { return true; }
-        public static void LoadLevel(string name) { UnityPlayer.RequestLevel(name); }
         public static AsyncOperation LoadLevelAsync(string name) { return UnityPlayer.RequestLevel(name); }
-        public static AsyncOperation LoadLevelAdditiveAsync(string name) { return UnityPlayer.RequestLevel(name); }
-        public static float GetStreamProgressForLevel(string name) { return 1; }
     }
 
     public static class Screen
@@ -78,7 +65,6 @@ namespace UnityEngine
         public static int width = 1024;
         public static int height = 703;
         public static bool fullScreen;
-        public static bool showCursor = true;
         public static void SetResolution(int w, int h, bool full) { width = w; height = h; fullScreen = full; }
     }
 
@@ -97,26 +83,17 @@ namespace UnityEngine
     {
         internal static bool s_mouseDown;
         public static Vector3 mousePosition;
-        public static bool anyKeyDown { get { return UnityPlayer.s_keysDown.Count > 0; } }
-        public static bool anyKey { get { return anyKeyDown; } }
         public static bool GetKeyDown(KeyCode k) { return UnityPlayer.s_keysDown.Contains(k); }
-        public static bool GetKey(KeyCode k) { return GetKeyDown(k); }
-        public static bool GetKeyUp(KeyCode k) { return GetKeyDown(k); }
         public static bool GetKeyDown(string k) { KeyCode c; return Enum.TryParse(k, true, out c) && GetKeyDown(c); }
         public static bool GetMouseButtonDown(int b) { return b == 0 && s_mouseDown; }
         public static bool GetMouseButton(int b) { return GetMouseButtonDown(b); }
-        public static bool GetMouseButtonUp(int b) { return GetMouseButtonDown(b); }
-        public static float GetAxis(string name) { return 0; }
     }
 
     public static class Debug
     {
         public static void Log(object message) { UnityPlayer.Log("[log] ", message); }
-        public static void LogWarning(object message) { UnityPlayer.Log("[warning] ", message); }
         public static void LogError(object message) { UnityPlayer.Log("[error] ", message); }
         public static void DrawLine(Vector3 a, Vector3 b, Color c) { }
-        public static void DrawRay(Vector3 a, Vector3 d, Color c) { }
-        public static void Break() { }
     }
 
     public class PlayerPrefsException : Exception
@@ -179,24 +156,16 @@ namespace UnityEngine
         public WaitForSeconds(float seconds) { m_seconds = seconds; }
     }
 
-    public class WaitForEndOfFrame : YieldInstruction { }
-
     public class AsyncOperation : YieldInstruction
     {
         public bool isDone { get; internal set; }
         public float progress { get; internal set; }
         public int priority;
-        public bool allowSceneActivation = true;
     }
 
     public class AssetBundleCreateRequest : AsyncOperation
     {
         public AssetBundle assetBundle { get; internal set; }
-    }
-
-    public class AssetBundleRequest : AsyncOperation
-    {
-        public Object asset { get; internal set; }
     }
 
     // A placeholder bundle: the file's first line names the main asset's type (and its name); for a
@@ -276,7 +245,6 @@ namespace UnityEngine
 
         public Object Load(string name) { return mainAsset; }
         public Object Load(string name, Type type) { return mainAsset; }
-        public AssetBundleRequest LoadAsync(string name, Type type) { return new AssetBundleRequest { asset = mainAsset, isDone = true, progress = 1 }; }
         public bool Contains(string name) { return true; }
         public void Unload(bool unloadAllLoadedObjects) { }
     }
@@ -291,15 +259,12 @@ namespace UnityEngine
         public string url { get; private set; }
         public ThreadPriority threadPriority { get; set; }
 
-        public WWW(string url) : this(url, (byte[])null) { }
-        public WWW(string url, WWWForm form) : this(url, form == null ? null : form.data) { }
-        public WWW(string url, byte[] postData)
+        public WWW(string url)
         {
             this.url = url;
             if (url.StartsWith("http://") || url.StartsWith("https://"))
             {
-                m_task = postData == null ? s_http.GetByteArrayAsync(url)
-                    : s_http.PostAsync(url, new ByteArrayContent(postData)).ContinueWith(t => t.Result.Content.ReadAsByteArrayAsync().Result);
+                m_task = s_http.GetByteArrayAsync(url);
                 return;
             }
             string path = url.StartsWith("file://") ? url.Substring(7) : url;
@@ -330,19 +295,8 @@ namespace UnityEngine
         public string text { get { return System.Text.Encoding.UTF8.GetString(bytes); } }
         public Texture2D texture { get { Texture2D t = new Texture2D(4, 4); t.LoadImage(bytes); return t; } }
         public AssetBundle assetBundle { get { return AssetBundle.Parse(bytes); } }
-        public AudioClip audioClip { get { return new AudioClip(); } }
         public void LoadUnityWeb() { UnityPlayer.Log("[log] LoadUnityWeb ", url); }
         public void Dispose() { }
-        public static string EscapeURL(string s) { return Uri.EscapeDataString(s); }
-        public static string UnEscapeURL(string s) { return Uri.UnescapeDataString(s); }
-    }
-
-    public class WWWForm
-    {
-        List<string> m_fields = new List<string>();
-        public void AddField(string name, string value) { m_fields.Add(Uri.EscapeDataString(name) + "=" + Uri.EscapeDataString(value)); }
-        public void AddField(string name, int value) { AddField(name, value.ToString()); }
-        public byte[] data { get { return System.Text.Encoding.UTF8.GetBytes(string.Join("&", m_fields)); } }
     }
 
     public class TextAsset : Object
@@ -358,7 +312,6 @@ namespace UnityEngine
     public class AudioClip : Object
     {
         public float length;
-        public bool isReadyToPlay = true;
     }
 
     // Play makes isPlaying true for the clip's length (0 for a placeholder).
@@ -371,24 +324,18 @@ namespace UnityEngine
         public float volume = 1;
         public float pitch = 1;
         public float panLevel = 1;
-        public float pan;
-        public bool mute;
-        public bool playOnAwake;
         public float time;
         public bool isPlaying { get { return !m_paused && (loop && m_endTime >= 0 || Time.time < m_endTime); } }
         public void Play() { m_paused = false; m_endTime = Time.time + (clip != null ? clip.length : 0); }
         public void Play(ulong delay) { Play(); }
         public void Stop() { m_paused = false; m_endTime = -1; }
         public void Pause() { m_paused = true; }
-        public void PlayOneShot(AudioClip c) { }
-        public void PlayOneShot(AudioClip c, float v) { }
     }
 
     [AttributeUsage(AttributeTargets.Field | AttributeTargets.Property)] public sealed class HideInInspector : Attribute { }
     [AttributeUsage(AttributeTargets.Field)] public sealed class SerializeField : Attribute { }
     [AttributeUsage(AttributeTargets.Class)] public sealed class AddComponentMenu : Attribute { public AddComponentMenu(string menu) { } }
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)] public sealed class RequireComponent : Attribute { public RequireComponent(Type t) { } }
-    [AttributeUsage(AttributeTargets.Class)] public sealed class ExecuteInEditMode : Attribute { }
     public class UnityException : Exception
     {
         public UnityException() { }

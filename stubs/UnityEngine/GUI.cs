@@ -9,7 +9,6 @@ namespace UnityEngine
     public enum FontStyle { Normal, Bold, Italic, BoldAndItalic }
     public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
     public enum TextClipping { Overflow, Clip }
-    public enum ImagePosition { ImageLeft, ImageAbove, ImageOnly, TextOnly }
     public enum ScaleMode { StretchToFill, ScaleAndCrop, ScaleToFit }
 
     public class GUIContent
@@ -46,11 +45,8 @@ namespace UnityEngine
         public TextAnchor alignment;
         public TextClipping clipping;
         public bool wordWrap;
-        public bool richText;
         public float fixedWidth, fixedHeight;
-        public Vector2 contentOffset;
         public RectOffset padding = new RectOffset(), margin = new RectOffset(), border = new RectOffset(), overflow = new RectOffset();
-        public ImagePosition imagePosition;
         public bool stretchWidth, stretchHeight;
 
         public GUIStyle() { }
@@ -95,7 +91,6 @@ namespace UnityEngine
             window = new GUIStyle { name = "window" }, horizontalSlider = new GUIStyle { name = "horizontalslider" },
             horizontalSliderThumb = new GUIStyle { name = "horizontalsliderthumb" }, verticalScrollbar = new GUIStyle { name = "verticalscrollbar" },
             verticalScrollbarThumb = new GUIStyle { name = "verticalscrollbarthumb" };
-        public GUIStyle[] customStyles = new GUIStyle[0];
 
         public GUIStyle GetStyle(string name)
         {
@@ -116,10 +111,6 @@ namespace UnityEngine
         public static int hotControl;
         public static int keyboardControl;
         public static void RotateAroundPivot(float angle, Vector2 pivot) { }
-        public static void ScaleAroundPivot(Vector2 scale, Vector2 pivot) { }
-        public static Vector2 GUIToScreenPoint(Vector2 p) { return p; }
-        public static Vector2 ScreenToGUIPoint(Vector2 p) { return p; }
-        public static void ExitGUI() { }
     }
 
     public static class GUI
@@ -132,7 +123,6 @@ namespace UnityEngine
         public static bool changed;
         public static Color color = Color.white;
         public static Color backgroundColor = Color.white;
-        public static Color contentColor = Color.white;
         public static string tooltip = "";
         public static Matrix4x4 matrix = Matrix4x4.identity;
 
@@ -156,12 +146,6 @@ namespace UnityEngine
         public static void Label(Rect r, GUIContent c, GUIStyle style) { Text(Of(c)); }
         public static void Label(Rect r, Texture t) { }
         public static void Label(Rect r, Texture t, GUIStyle style) { }
-        public static void Box(Rect r, string text) { Text(text); }
-        public static void Box(Rect r, string text, GUIStyle style) { Text(text); }
-        public static void Box(Rect r, GUIContent c) { Text(Of(c)); }
-        public static void Box(Rect r, GUIContent c, GUIStyle style) { Text(Of(c)); }
-        public static void Box(Rect r, Texture t) { }
-        public static void Box(Rect r, Texture t, GUIStyle style) { }
 
         public static bool Button(Rect r, string text) { return Press(text, skin.button); }
         public static bool Button(Rect r, string text, GUIStyle style) { return Press(text, style); }
@@ -169,30 +153,17 @@ namespace UnityEngine
         public static bool Button(Rect r, GUIContent c, GUIStyle style) { return Press(Of(c), style); }
         public static bool Button(Rect r, Texture t) { return Press("", skin.button); }
         public static bool Button(Rect r, Texture t, GUIStyle style) { return Press("", style); }
-        public static bool RepeatButton(Rect r, string text, GUIStyle style) { return Press(text, style); }
 
         public static bool Toggle(Rect r, bool value, string text) { return Press(text, skin.toggle) ? !value : value; }
         public static bool Toggle(Rect r, bool value, string text, GUIStyle style) { return Press(text, style) ? !value : value; }
         public static bool Toggle(Rect r, bool value, GUIContent c, GUIStyle style) { return Press(Of(c), style) ? !value : value; }
         public static bool Toggle(Rect r, bool value, Texture t, GUIStyle style) { return Press("", style) ? !value : value; }
 
-        public static string TextField(Rect r, string text) { Text(text); return text; }
-        public static string TextField(Rect r, string text, GUIStyle style) { Text(text); return text; }
-        public static string TextField(Rect r, string text, int maxLength) { Text(text); return text; }
-        public static string TextField(Rect r, string text, int maxLength, GUIStyle style) { Text(text); return text; }
-        public static string PasswordField(Rect r, string text, char mask) { return text; }
-        public static string PasswordField(Rect r, string text, char mask, GUIStyle style) { return text; }
-        public static string TextArea(Rect r, string text) { Text(text); return text; }
-        public static string TextArea(Rect r, string text, GUIStyle style) { Text(text); return text; }
 
         public static float HorizontalSlider(Rect r, float value, float left, float right) { return value; }
         public static float HorizontalSlider(Rect r, float value, float left, float right, GUIStyle slider, GUIStyle thumb) { return value; }
-        public static float VerticalSlider(Rect r, float value, float top, float bottom) { return value; }
-        public static float HorizontalScrollbar(Rect r, float value, float size, float left, float right) { return value; }
         public static float VerticalScrollbar(Rect r, float value, float size, float top, float bottom) { return value; }
         public static float VerticalScrollbar(Rect r, float value, float size, float top, float bottom, GUIStyle style) { return value; }
-        public static int Toolbar(Rect r, int selected, string[] texts) { return selected; }
-        public static int SelectionGrid(Rect r, int selected, string[] texts, int xCount) { return selected; }
 
         public static void DrawTexture(Rect r, Texture t) { }
         public static void DrawTexture(Rect r, Texture t, ScaleMode mode) { }
@@ -205,36 +176,5 @@ namespace UnityEngine
         public static void BeginGroup(Rect r, GUIContent c, GUIStyle style) { Text(Of(c)); }
         public static void BeginGroup(Rect r, GUIStyle style) { }
         public static void EndGroup() { }
-        public static Vector2 BeginScrollView(Rect r, Vector2 pos, Rect view) { return pos; }
-        public static Vector2 BeginScrollView(Rect r, Vector2 pos, Rect view, GUIStyle h, GUIStyle v) { return pos; }
-        public static void EndScrollView() { }
-        public static void FocusControl(string name) { }
-        public static void SetNextControlName(string name) { }
-        public static string GetNameOfFocusedControl() { return ""; }
-        public static void DragWindow() { }
-        public static void BringWindowToFront(int id) { }
     }
-
-    public static class GUILayout
-    {
-        public static void Label(string text, params GUILayoutOption[] o) { GUI.Text(text); }
-        public static void Label(string text, GUIStyle style, params GUILayoutOption[] o) { GUI.Text(text); }
-        public static bool Button(string text, params GUILayoutOption[] o) { return GUI.Button(new Rect(), text); }
-        public static bool Button(string text, GUIStyle style, params GUILayoutOption[] o) { return GUI.Button(new Rect(), text, style); }
-        public static void Box(string text, params GUILayoutOption[] o) { GUI.Text(text); }
-        public static string TextField(string text, params GUILayoutOption[] o) { GUI.Text(text); return text; }
-        public static void BeginArea(Rect r) { }
-        public static void BeginArea(Rect r, GUIStyle style) { }
-        public static void EndArea() { }
-        public static void BeginHorizontal(params GUILayoutOption[] o) { }
-        public static void EndHorizontal() { }
-        public static void BeginVertical(params GUILayoutOption[] o) { }
-        public static void EndVertical() { }
-        public static void Space(float pixels) { }
-        public static void FlexibleSpace() { }
-        public static GUILayoutOption Width(float w) { return new GUILayoutOption(); }
-        public static GUILayoutOption Height(float h) { return new GUILayoutOption(); }
-    }
-
-    public sealed class GUILayoutOption { }
 }

@@ -21,9 +21,6 @@ namespace UnityEngine
         public Texture2D(int width, int height, TextureFormat format, bool mipmap) : this(width, height) { }
         // Art is a blank placeholder: any non-empty data loads as a blank image.
         public bool LoadImage(byte[] data) { return data != null && data.Length > 0; }
-        public void SetPixel(int x, int y, Color c) { }
-        public Color GetPixel(int x, int y) { return Color.clear; }
-        public void Apply() { }
     }
 
     public class RenderTexture : Texture
@@ -31,7 +28,6 @@ namespace UnityEngine
         public bool isPowerOfTwo;
         public RenderTexture(int width, int height, int depth) { this.width = width; this.height = height; }
         public bool Create() { return true; }
-        public void Release() { }
     }
 
     public class Shader : Object
@@ -67,7 +63,6 @@ namespace UnityEngine
     public class Mesh : Object
     {
         public Bounds bounds = new Bounds(Vector3.zero, Vector3.one);
-        public Vector3[] vertices = new Vector3[0];
         public void RecalculateBounds() { }
     }
 
@@ -75,7 +70,6 @@ namespace UnityEngine
     {
         Mesh m_mesh;
         public Mesh mesh { get { return m_mesh ?? (m_mesh = new Mesh()); } set { m_mesh = value; } }
-        public Mesh sharedMesh { get { return mesh; } set { mesh = value; } }
     }
 
     public class Renderer : Component
@@ -84,16 +78,13 @@ namespace UnityEngine
         public bool enabled = true;
         public bool castShadows, receiveShadows;
         public Material material { get { return m_material ?? (m_material = new Material((Shader)null)); } set { m_material = value; } }
-        public Material sharedMaterial { get { return material; } set { material = value; } }
         public Material[] materials { get { return new Material[] { material }; } set { if (value.Length > 0) material = value[0]; } }
         public Bounds bounds { get { MeshFilter f = GetComponent<MeshFilter>(); return new Bounds(transform.position, f != null ? f.mesh.bounds.size : Vector3.one); } }
-        public bool isVisible { get { return enabled; } }
     }
 
     public class MeshRenderer : Renderer { }
     public class SkinnedMeshRenderer : Renderer
     {
-        public Mesh sharedMesh;
     }
 
     public class Light : Behaviour
@@ -103,7 +94,6 @@ namespace UnityEngine
         public Color color = Color.white;
         public float intensity = 1;
         public float range = 10;
-        public float spotAngle = 30;
         public int cullingMask = -1;
     }
 
@@ -111,7 +101,6 @@ namespace UnityEngine
     public class Camera : Behaviour
     {
         public float fieldOfView = 60, nearClipPlane = 0.3f, farClipPlane = 1000, aspect = 1.333f, depth, orthographicSize = 5;
-        public bool orthographic;
         public int cullingMask = -1;
         public Color backgroundColor = Color.black;
         public CameraClearFlags clearFlags = CameraClearFlags.Skybox;
@@ -127,18 +116,14 @@ namespace UnityEngine
             }
         }
         public Ray ScreenPointToRay(Vector3 p) { return new Ray(transform.position, transform.forward); }
-        public Vector3 WorldToScreenPoint(Vector3 p) { return new Vector3(Screen.width / 2f, Screen.height / 2f, Vector3.Distance(p, transform.position)); }
-        public Vector3 ScreenToWorldPoint(Vector3 p) { return transform.position + transform.forward * p.z; }
         public void Render() { }
     }
 
     public class Collider : Component
     {
         public bool enabled = true;
-        public bool isTrigger;
     }
     public class BoxCollider : Collider { public Vector3 center, size = Vector3.one; }
-    public class MeshCollider : Collider { }
 
     public class Rigidbody : Component
     {
@@ -148,11 +133,9 @@ namespace UnityEngine
         public bool isKinematic, useGravity = true;
         public bool IsSleeping() { return m_sleeping; }
         public void Sleep() { m_sleeping = true; velocity = Vector3.zero; angularVelocity = Vector3.zero; }
-        public void WakeUp() { m_sleeping = false; }
         public void AddForce(Vector3 f) { m_sleeping = false; velocity = velocity + f / mass; }
         public void AddTorque(Vector3 t) { m_sleeping = false; angularVelocity = angularVelocity + t / mass; }
         public void MovePosition(Vector3 p) { transform.position = p; }
-        public void MoveRotation(Quaternion q) { transform.rotation = q; }
     }
 
     public class ParticleEmitter : Component
@@ -160,7 +143,6 @@ namespace UnityEngine
         public bool emit = true;
         public bool enabled = true;
         public float minSize, maxSize, minEnergy, maxEnergy, minEmission, maxEmission;
-        public void ClearParticles() { }
         public void Emit() { }
         public void Emit(int count) { }
     }
@@ -181,9 +163,6 @@ namespace UnityEngine
         public static int graphicsPixelFillrate { get { return 10000; } }
         public static int graphicsShaderLevel { get { return 30; } }
         public static bool supportsImageEffects { get { return true; } }
-        public static bool supportsRenderTextures { get { return true; } }
-        public static string operatingSystem { get { return Environment.OSVersion.ToString(); } }
-        public static string deviceUniqueIdentifier { get { return "stand-in"; } }
     }
 
     public static class Resources

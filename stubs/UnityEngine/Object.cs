@@ -99,7 +99,6 @@ namespace UnityEngine
 
         public Transform transform { get { return m_transform; } }
         public GameObject gameObject { get { return this; } }
-        public bool activeSelf { get { return m_bActive; } }
         public bool activeInHierarchy { get { return m_bActive && (m_transform.parent == null || m_transform.parent.gameObject.activeInHierarchy); } }
         public bool active { get { return activeInHierarchy; } set { SetActive(value); } }
 
@@ -176,7 +175,6 @@ namespace UnityEngine
             foreach (Transform child in m_transform.m_children.ToArray()) child.gameObject.BroadcastMessage(methodName, value);
         }
 
-        public bool CompareTag(string t) { return tag == t; }
 
         public static GameObject Find(string name)
         {
@@ -285,7 +283,6 @@ namespace UnityEngine
         public T[] GetComponents<T>() where T : class { return m_gameObject.GetComponents<T>(); }
         public void SendMessage(string methodName) { m_gameObject.SendMessage(methodName, null); }
         public void SendMessage(string methodName, object value) { m_gameObject.SendMessage(methodName, value); }
-        public bool CompareTag(string t) { return m_gameObject.tag == t; }
 
         internal virtual object CloneComponent() { return MemberwiseClone(); }
         protected override Object Clone()
@@ -334,7 +331,6 @@ namespace UnityEngine
     {
         internal bool m_bStarted;
 
-        public bool useGUILayout = true;
 
         public void Invoke(string methodName, float time) { UnityPlayer.AddInvoke(this, methodName, time, -1); }
         public void InvokeRepeating(string methodName, float time, float repeatRate) { UnityPlayer.AddInvoke(this, methodName, time, repeatRate); }
@@ -354,9 +350,7 @@ namespace UnityEngine
         }
         public void StopCoroutine(string methodName) { UnityPlayer.StopCoroutines(this, methodName, null); }
         public void StopCoroutine(IEnumerator routine) { UnityPlayer.StopCoroutines(this, null, routine); }
-        public void StopAllCoroutines() { UnityPlayer.StopCoroutines(this, null, null); }
 
-        public static void print(object message) { Debug.Log(message); }
 
         // As Unity's Instantiate: a new instance (field initializers run) with the fields Unity
         // serializes copied: public or [SerializeField] fields of serializable types.
@@ -418,7 +412,6 @@ namespace UnityEngine
         public Vector3 localPosition { get { return m_localPosition; } set { m_localPosition = value; } }
         public Quaternion localRotation { get { return m_localRotation; } set { m_localRotation = value; } }
         public Vector3 localScale { get { return m_localScale; } set { m_localScale = value; } }
-        public Vector3 localEulerAngles { get { return m_localRotation.eulerAngles; } set { m_localRotation = Quaternion.Euler(value); } }
 
         public Transform parent
         {
@@ -430,7 +423,6 @@ namespace UnityEngine
                 position = pos; rotation = rot;
             }
         }
-        public void SetParent(Transform p) { parent = p; }
         internal void SetParentRaw(Transform p)
         {
             bool wasRoot = m_parent == null;
@@ -445,8 +437,6 @@ namespace UnityEngine
         }
 
         public Transform root { get { return m_parent == null ? this : m_parent.root; } }
-        public int childCount { get { return m_children.Count; } }
-        public Transform GetChild(int i) { return m_children[i]; }
 
         public Vector3 lossyScale
         {
@@ -474,13 +464,9 @@ namespace UnityEngine
             Vector3 s = lossyScale;
             return new Vector3(s.x == 0 ? 0 : v.x / s.x, s.y == 0 ? 0 : v.y / s.y, s.z == 0 ? 0 : v.z / s.z);
         }
-        public Vector3 TransformDirection(Vector3 d) { return rotation * d; }
 
-        public void Translate(Vector3 d) { localPosition = localPosition + m_localRotation * d; }
         public void Rotate(Vector3 euler) { m_localRotation = m_localRotation * Quaternion.Euler(euler); }
         public void Rotate(float x, float y, float z) { Rotate(new Vector3(x, y, z)); }
-        public void LookAt(Vector3 target) { rotation = Quaternion.LookRotation(target - position); }
-        public void LookAt(Transform target) { LookAt(target.position); }
 
         public Transform Find(string path)
         {
@@ -495,7 +481,6 @@ namespace UnityEngine
             return cur;
         }
         public Transform FindChild(string name) { return Find(name); }
-        public bool IsChildOf(Transform p) { for (Transform t = this; t != null; t = t.m_parent) if (t == p) return true; return false; }
         public IEnumerator GetEnumerator() { return m_children.ToArray().GetEnumerator(); }
     }
 }

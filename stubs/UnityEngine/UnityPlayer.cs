@@ -221,7 +221,6 @@ namespace UnityEngine
         {
             if (line != null && line.Trim().Length > 0) s_input.Enqueue(line.Trim());
         }
-        public static bool InputPending { get { return s_input.Count > 0 || s_click != null || Time.time < s_waitUntil; } }
 
         static void ReadInput()
         {
