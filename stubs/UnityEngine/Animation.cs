@@ -42,7 +42,6 @@ namespace UnityEngine
         public string name;
         public float speed = 1;
         public float time;
-        public float weight = 1;
         public bool enabled;
         public int layer;
         public WrapMode wrapMode;
@@ -89,7 +88,6 @@ namespace UnityEngine
         }
         public void RemoveClip(string name) { m_states.Remove(name); }
 
-        public bool Play() { return Play(clip != null ? clip.name : "default"); }
         public bool Play(string name) { return Play(name, PlayMode.StopSameLayer); }
         public bool Play(string name, PlayMode mode)
         {
@@ -99,11 +97,7 @@ namespace UnityEngine
             if (!s_playing.Contains(this)) s_playing.Add(this);
             return true;
         }
-        public void CrossFade(string name) { Play(name); }
-        public void CrossFade(string name, float fadeLength) { Play(name); }
-        public void CrossFade(string name, float fadeLength, PlayMode mode) { Play(name); }
         public void Stop() { foreach (AnimationState s in m_states.Values) { s.m_playing = false; s.enabled = false; } }
-        public void Stop(string name) { State(name).m_playing = false; }
         public bool isPlaying { get { foreach (AnimationState s in m_states.Values) if (s.m_playing) return true; return false; } }
         public IEnumerator GetEnumerator() { return new List<AnimationState>(m_states.Values).GetEnumerator(); }
 

@@ -56,7 +56,6 @@ namespace UnityEngine
         public static void CaptureScreenshot(string file) { UnityPlayer.Log("[log] screenshot ", file); }
 
         public static bool CanStreamedLevelBeLoaded(string name) { return UnityPlayer.HasScene(name); }
-        public static bool CanStreamedLevelBeLoaded(int index) { return true; }
         public static AsyncOperation LoadLevelAsync(string name) { return UnityPlayer.RequestLevel(name); }
     }
 
@@ -84,7 +83,6 @@ namespace UnityEngine
         internal static bool s_mouseDown;
         public static Vector3 mousePosition;
         public static bool GetKeyDown(KeyCode k) { return UnityPlayer.s_keysDown.Contains(k); }
-        public static bool GetKeyDown(string k) { KeyCode c; return Enum.TryParse(k, true, out c) && GetKeyDown(c); }
         public static bool GetMouseButtonDown(int b) { return b == 0 && s_mouseDown; }
         public static bool GetMouseButton(int b) { return GetMouseButtonDown(b); }
     }
@@ -243,8 +241,6 @@ namespace UnityEngine
             throw new ArgumentException("no component type " + name);
         }
 
-        public Object Load(string name) { return mainAsset; }
-        public Object Load(string name, Type type) { return mainAsset; }
         public bool Contains(string name) { return true; }
         public void Unload(bool unloadAllLoadedObjects) { }
     }
@@ -327,7 +323,6 @@ namespace UnityEngine
         public float time;
         public bool isPlaying { get { return !m_paused && (loop && m_endTime >= 0 || Time.time < m_endTime); } }
         public void Play() { m_paused = false; m_endTime = Time.time + (clip != null ? clip.length : 0); }
-        public void Play(ulong delay) { Play(); }
         public void Stop() { m_paused = false; m_endTime = -1; }
         public void Pause() { m_paused = true; }
     }

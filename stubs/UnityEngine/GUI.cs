@@ -9,7 +9,6 @@ namespace UnityEngine
     public enum FontStyle { Normal, Bold, Italic, BoldAndItalic }
     public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
     public enum TextClipping { Overflow, Clip }
-    public enum ScaleMode { StretchToFill, ScaleAndCrop, ScaleToFit }
 
     public class GUIContent
     {
@@ -142,38 +141,23 @@ namespace UnityEngine
 
         public static void Label(Rect r, string text) { Text(text); }
         public static void Label(Rect r, string text, GUIStyle style) { Text(Image(text, style)); }
-        public static void Label(Rect r, GUIContent c) { Text(Of(c)); }
-        public static void Label(Rect r, GUIContent c, GUIStyle style) { Text(Of(c)); }
-        public static void Label(Rect r, Texture t) { }
-        public static void Label(Rect r, Texture t, GUIStyle style) { }
 
         public static bool Button(Rect r, string text) { return Press(text, skin.button); }
         public static bool Button(Rect r, string text, GUIStyle style) { return Press(text, style); }
-        public static bool Button(Rect r, GUIContent c) { return Press(Of(c), skin.button); }
         public static bool Button(Rect r, GUIContent c, GUIStyle style) { return Press(Of(c), style); }
-        public static bool Button(Rect r, Texture t) { return Press("", skin.button); }
-        public static bool Button(Rect r, Texture t, GUIStyle style) { return Press("", style); }
 
-        public static bool Toggle(Rect r, bool value, string text) { return Press(text, skin.toggle) ? !value : value; }
         public static bool Toggle(Rect r, bool value, string text, GUIStyle style) { return Press(text, style) ? !value : value; }
         public static bool Toggle(Rect r, bool value, GUIContent c, GUIStyle style) { return Press(Of(c), style) ? !value : value; }
-        public static bool Toggle(Rect r, bool value, Texture t, GUIStyle style) { return Press("", style) ? !value : value; }
 
 
-        public static float HorizontalSlider(Rect r, float value, float left, float right) { return value; }
         public static float HorizontalSlider(Rect r, float value, float left, float right, GUIStyle slider, GUIStyle thumb) { return value; }
-        public static float VerticalScrollbar(Rect r, float value, float size, float top, float bottom) { return value; }
         public static float VerticalScrollbar(Rect r, float value, float size, float top, float bottom, GUIStyle style) { return value; }
 
         public static void DrawTexture(Rect r, Texture t) { }
-        public static void DrawTexture(Rect r, Texture t, ScaleMode mode) { }
-        public static void DrawTexture(Rect r, Texture t, ScaleMode mode, bool alphaBlend) { }
         public static void DrawTextureWithTexCoords(Rect r, Texture t, Rect coords) { }
 
         public static void BeginGroup(Rect r) { }
-        public static void BeginGroup(Rect r, string text) { Text(text); }
         public static void BeginGroup(Rect r, string text, GUIStyle style) { Text(text); }
-        public static void BeginGroup(Rect r, GUIContent c, GUIStyle style) { Text(Of(c)); }
         public static void BeginGroup(Rect r, GUIStyle style) { }
         public static void EndGroup() { }
     }

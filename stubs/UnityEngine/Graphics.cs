@@ -143,8 +143,6 @@ namespace UnityEngine
         public bool emit = true;
         public bool enabled = true;
         public float minSize, maxSize, minEnergy, maxEnergy, minEmission, maxEmission;
-        public void Emit() { }
-        public void Emit(int count) { }
     }
 
     public static class QualitySettings
@@ -152,7 +150,6 @@ namespace UnityEngine
         static int s_level = 3;
         public static int GetQualityLevel() { return s_level; }
         public static void SetQualityLevel(int level) { s_level = level; }
-        public static void SetQualityLevel(int level, bool applyExpensiveChanges) { s_level = level; }
     }
 
     public static class SystemInfo
@@ -168,7 +165,5 @@ namespace UnityEngine
     public static class Resources
     {
         public static AsyncOperation UnloadUnusedAssets() { return new AsyncOperation { isDone = true, progress = 1 }; }
-        public static Object Load(string path) { return null; }
-        public static Object Load(string path, Type type) { return null; }
     }
 }

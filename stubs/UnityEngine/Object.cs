@@ -50,7 +50,6 @@ namespace UnityEngine
         }
 
         public static void Destroy(Object obj) { DestroyImmediate(obj); }
-        public static void Destroy(Object obj, float t) { UnityPlayer.DestroyLater(obj, Time.time + t); }
 
         public static void DestroyImmediate(Object obj)
         {
@@ -163,7 +162,6 @@ namespace UnityEngine
             return list.ToArray();
         }
 
-        public void SendMessage(string methodName) { SendMessage(methodName, null); }
         public void SendMessage(string methodName, object value)
         {
             foreach (Component c in m_components.ToArray())
@@ -275,14 +273,10 @@ namespace UnityEngine
         public AudioSource audio { get { return GetComponent<AudioSource>(); } }
 
         public T GetComponent<T>() where T : class { return m_gameObject.GetComponent<T>(); }
-        public Component GetComponent(Type type) { return m_gameObject.GetComponent(type); }
-        public Component GetComponent(string type) { return m_gameObject.GetComponent(type); }
         public T GetComponentInChildren<T>() where T : class { return m_gameObject.GetComponentInChildren<T>(); }
         public T[] GetComponentsInChildren<T>() where T : class { return m_gameObject.GetComponentsInChildren<T>(); }
         public T[] GetComponentsInChildren<T>(bool includeInactive) where T : class { return m_gameObject.GetComponentsInChildren<T>(includeInactive); }
         public T[] GetComponents<T>() where T : class { return m_gameObject.GetComponents<T>(); }
-        public void SendMessage(string methodName) { m_gameObject.SendMessage(methodName, null); }
-        public void SendMessage(string methodName, object value) { m_gameObject.SendMessage(methodName, value); }
 
         internal virtual object CloneComponent() { return MemberwiseClone(); }
         protected override Object Clone()
@@ -334,12 +328,9 @@ namespace UnityEngine
 
         public void Invoke(string methodName, float time) { UnityPlayer.AddInvoke(this, methodName, time, -1); }
         public void InvokeRepeating(string methodName, float time, float repeatRate) { UnityPlayer.AddInvoke(this, methodName, time, repeatRate); }
-        public void CancelInvoke() { UnityPlayer.CancelInvoke(this, null); }
         public void CancelInvoke(string methodName) { UnityPlayer.CancelInvoke(this, methodName); }
-        public bool IsInvoking() { return UnityPlayer.IsInvoking(this, null); }
         public bool IsInvoking(string methodName) { return UnityPlayer.IsInvoking(this, methodName); }
 
-        public Coroutine StartCoroutine(IEnumerator routine) { return UnityPlayer.StartCoroutine(this, routine, null); }
         public Coroutine StartCoroutine(string methodName) { return StartCoroutine(methodName, null); }
         public Coroutine StartCoroutine(string methodName, object value)
         {
@@ -349,7 +340,6 @@ namespace UnityEngine
             return ret is IEnumerator ? UnityPlayer.StartCoroutine(this, (IEnumerator)ret, methodName) : null;
         }
         public void StopCoroutine(string methodName) { UnityPlayer.StopCoroutines(this, methodName, null); }
-        public void StopCoroutine(IEnumerator routine) { UnityPlayer.StopCoroutines(this, null, routine); }
 
 
         // As Unity's Instantiate: a new instance (field initializers run) with the fields Unity
@@ -466,7 +456,6 @@ namespace UnityEngine
         }
 
         public void Rotate(Vector3 euler) { m_localRotation = m_localRotation * Quaternion.Euler(euler); }
-        public void Rotate(float x, float y, float z) { Rotate(new Vector3(x, y, z)); }
 
         public Transform Find(string path)
         {
