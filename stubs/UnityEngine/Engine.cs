@@ -168,8 +168,8 @@ namespace UnityEngine
 
     // A placeholder bundle: the file's first line names the main asset's type (and its name); for a
     // GameObject the next lines name its child objects ("path/name") and, after "+", the components
-    // of the object or of the root ("+MeshRenderer", "hand +Animation"). The main asset is a blank
-    // asset of that type.
+    // of the object or of the root ("+MeshRenderer", "hand +Animation"), whose serialized arrays and
+    // lists are empty, as a prefab's are. The main asset is a blank asset of that type.
     public class AssetBundle : Object
     {
         public Object mainAsset { get; private set; }
@@ -222,7 +222,7 @@ namespace UnityEngine
                             target.transform.SetParentRaw(parent);
                         }
                         foreach (string p in parts)
-                            if (p.StartsWith("+")) target.AddComponent(ComponentType(p.Substring(1)));
+                            if (p.StartsWith("+")) MonoBehaviour.EmptySerialized(target.AddComponent(ComponentType(p.Substring(1))));
                     }
                     return go;
             }

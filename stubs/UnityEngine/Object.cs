@@ -358,6 +358,15 @@ namespace UnityEngine
             return copy;
         }
 
+        // As a prefab's deserialized component: serialized arrays and lists empty, not null.
+        internal static void EmptySerialized(Component c)
+        {
+            if (!(c is MonoBehaviour)) return;
+            foreach (FieldInfo f in SerializedFields(c.GetType()))
+                if (f.GetValue(c) == null && (f.FieldType.IsArray || f.FieldType.IsGenericType))
+                    f.SetValue(c, f.FieldType.IsArray ? Array.CreateInstance(f.FieldType.GetElementType(), 0) : Activator.CreateInstance(f.FieldType));
+        }
+
         internal static void Remap(MonoBehaviour mb, Dictionary<Object, Object> map)
         {
             foreach (FieldInfo f in SerializedFields(mb.GetType()))

@@ -62,16 +62,23 @@ public class OnlineTests
     }
 
     [Fact]
-    public void TheLocalPlayerWinsOnTheFirstDiscardOverTheNetwork()
+    public void TheLocalPlayerWinsOnTheFirstDiscardAndThenSelfDrawnWithTheCachedHuEffect()
     {
-        // four concealed pungs waiting on the 9 of dots, which the dealer draws and discards
+        // four concealed pungs waiting on the 9 of dots, which the dealer draws and discards; the next
+        // hand the local player deals and draws it
         List<string> log = new List<string>();
         GameServer server = Start(GameServer.TokenOf(10001), log, 0x12, 0x12, 0x12, 0x05, 0x05, 0x05, 0x27, 0x27, 0x27, 0x23, 0x23, 0x23, 0x09, 0x09);
         UnityPlayer.Feed("click BTNHU");
         RunUntil(() => UnityPlayer.LastScreen.Contains("<AccountType"));
-        server.Stop();
         Assert.Contains("<AccountType12>", UnityPlayer.LastScreen);
         Assert.Contains("[server] seat 1 wins, 66 fan", log);
+
+        RunUntil(() => UnityPlayer.LastScreen.Contains("[BTNHU]") && !UnityPlayer.LastScreen.Contains("<Account"));
+        UnityPlayer.Feed("click BTNHU");
+        RunUntil(() => UnityPlayer.LastScreen.Contains("<AccountType"));
+        server.Stop();
+        Assert.Contains("<AccountType12>", UnityPlayer.LastScreen);
+        Assert.Contains("[server] seat 1 wins, 67 fan", log);
     }
 
     [Fact]
