@@ -22,6 +22,7 @@ public abstract class BaseMainUI : MonoBehaviour
     /// </summary>
     public virtual void OnStart()
     {
+        MJGuanCommonDlg.InitResource();
         m_cMainLogic = GetMainLogic();
         m_cRoleDlg = new RoleDlg(m_cMainLogic, this);
         m_cRoleDlg.OnStart();

@@ -206,6 +206,11 @@ public class MainLogic : CompeteLogic
             yield break;
         // Offline there is no signup: AutoServer plays the server.
         signup.enabled = !AUTO_PLAY_VERSION;
+        // the settings stored in the game centre's config file
+        PlayerPrefsRW.LoadQualityLevel();
+        SoundController.Instance().SetMusicVolume(PlayerPrefsRW.LoadMusicVolume());
+        SoundController.Instance().SetEffectVolume(PlayerPrefsRW.LoadEffectVolume());
+        HandJewelry.Instance().InitConfig();
 
         m_curLoader = XmlSceneLoader.LoadSceneByName(m_strLevelName);
         IResource config = ResourceManager.Instance().LoadLobbyAssets("level1/config/room.xml");

@@ -50,8 +50,8 @@ namespace MfcClient
         }
 
         /// <summary>
-        /// As the lobby does before it starts the game: the user's node and token, the room type
-        /// and the room's signup server (open all day), in the PlayerPrefs keys the game reads.
+        /// As the lobby does before it starts the game: the user's node, token, purse and pack, the
+        /// room type and the room's signup server (open all day), in the PlayerPrefs keys the game reads.
         /// </summary>
         public void WriteLobbyPrefs(int user, string token, int roomType, string signupHost, int signupPort)
         {
@@ -63,6 +63,10 @@ namespace MfcClient
             PlayerPrefs.SetString("GC_3DGAME_NAME", "玩家" + user);
             PlayerPrefs.SetString("GC_ACHIEVENAME", "");
             PlayerPrefs.SetString("GC_USERTOKEN", token);
+            // the user's purse and pack: money, match coins, tickets, 元宝 (this year's and last year's), no other tools
+            string[] purse = { "GCMONEY", "BKMONEY", "TICKET", "NEWYBCOUNT", "OLDYBCOUNT", "TOOLCOUNTS" };
+            int[] amounts = { 5000, 20, 3, 2, 1, 0 };
+            for (int i = 0; i < purse.Length; i++) PlayerPrefs.SetInt("GC_" + purse[i] + user, amounts[i]);
             PlayerPrefs.SetInt("GC_ROOMTYPEID", roomType);
             byte[] ip = System.Net.Dns.GetHostAddresses(signupHost)[0].MapToIPv4().GetAddressBytes();
             uint packed = (uint)(ip[0] | ip[1] << 8 | ip[2] << 16 | ip[3] << 24);

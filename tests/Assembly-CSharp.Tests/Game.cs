@@ -20,10 +20,14 @@ static class Game
 
     public static GameCentre Centre;
 
-    // The Player's start, as the game centre starts the web player, with fresh PlayerPrefs and config.
-    public static void StartPlayer(bool offline, string signup = "127.0.0.1:1", string token = "token", int room = 1)
+    // The Player's start, as the game centre starts the web player, with the PlayerPrefs and config in
+    // dir (fresh ones by default).
+    public static void StartPlayer(bool offline, string signup = "127.0.0.1:1", string token = "token", int room = 1, string dir = null)
     {
-        string dir = Directory.CreateTempSubdirectory().FullName;
+        dir = dir ?? Directory.CreateTempSubdirectory().FullName;
+        // a new web player starts with its statics anew: the links and the pack are the new table's
+        foreach (NetClient c in new[] { CommonData.m_cGameClient, CommonData.m_cNetAllStack }) { c.Disconnect(); c.LockDelayMsg(false); }
+        typeof(PackDlg).GetField("m_pSelf", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
         Player.Start(Path.Combine(Root, "webplayer"), Path.Combine(dir, "prefs.txt"), Path.Combine(dir, "config.txt"),
             10001, token, room, signup, offline, false);
     }

@@ -26,8 +26,6 @@ public class OnlineTests
         GameServer server = new GameServer { SignupPort = FreePort(), GamePort = FreePort(), Seed = 1, Log = log.Add, FullServers = fullServers };
         server.Stacked.AddRange(hand);
         server.Start();
-        // the links are static, as in a web player that starts anew each run
-        foreach (NetClient c in new[] { CommonData.m_cGameClient, CommonData.m_cNetAllStack }) { c.Disconnect(); c.LockDelayMsg(false); }
         Game.StartPlayer(false, "127.0.0.1:" + server.SignupPort, token, room);
         return server;
     }
