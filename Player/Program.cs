@@ -89,5 +89,6 @@ public static class Player
         camera.tag = "MainCamera";
         camera.AddComponent<Camera>();
         camera.AddComponent<AutoServer>();
+        camera.AddComponent<ObjectEmiter>();
     }
 }

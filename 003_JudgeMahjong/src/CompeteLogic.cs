@@ -42,7 +42,7 @@ public abstract class CompeteLogic : BaseClientLogic
         {
             case COMMON_MESSAGE_ID.COMMON_MESSAGE_ID_3D_START_COMPLETE_NOTICE:
                 m_competeInfo.iStepState = COMPETE_STATUS.SIGNUP_CHECK;
-                OnEnterCompeteStatus(0, false);
+                OnEnterCompeteStatus(0, IsAgainLogin());
                 break;
             case COMMON_MESSAGE_ID.COMMON_MESSAGE_ID_3D_COMPLETE_AGAIN_LOGIN_RES:
                 CallBackCompeteAgainLoginRes(pMsg, len);
@@ -86,9 +86,10 @@ public abstract class CompeteLogic : BaseClientLogic
             case OP_COMPETE_STATUS_NOTICE:
                 CompeteStatusNoticeDef status = XConvert.ToObject<CompeteStatusNoticeDef>(pMsg);
                 m_competeInfo.iStepState = (COMPETE_STATUS)status.iStepState;
-                m_competeInfo.iFinalCurRoundIndex = status.iRound;
+                // the round given is the one finished: the next is played
+                m_competeInfo.iFinalCurRoundIndex = status.iRound + 1;
                 m_competeInfo.iCompeteCountInRound = status.iCompeteCountInRound;
-                OnEnterCompeteStatus(status.iRound, false);
+                OnEnterCompeteStatus(status.iRound, IsAgainLogin());
                 break;
             case OP_COMPETE_RANK_NOTICE:
                 CompeteRankNoticeDef rank = XConvert.ToObject<CompeteRankNoticeDef>(pMsg);
@@ -107,8 +108,9 @@ public abstract class CompeteLogic : BaseClientLogic
                 break;
             case OP_COMPETE_FAILED_NOTICE:
                 CompeteFailedNoticeDef failed = XConvert.ToObject<CompeteFailedNoticeDef>(pMsg);
-                m_competeInfo.iStepState = COMPETE_STATUS.PLAYER_OVER;
+                // the handler tells a preliminary elimination by the state before it
                 OnContestFailed(failed.iOrder, failed.iCanSignup);
+                m_competeInfo.iStepState = COMPETE_STATUS.PLAYER_OVER;
                 break;
             case OP_COMPETE_BREVET_NOTICE:
                 CompeteBrevetNoticeDef brevet = XConvert.ToObject<CompeteBrevetNoticeDef>(pMsg);
@@ -119,7 +121,7 @@ public abstract class CompeteLogic : BaseClientLogic
                     tag[i] = brevet.cTag[i] != 0;
                     pass[i] = brevet.cPass[i] != 0;
                 }
-                OnFinalContestBrevet(brevet.iRound, false);
+                OnFinalContestBrevet(brevet.iRound, IsAgainLogin());
                 CallBackBrevetNotice(tag, pass, brevet.iRank);
                 break;
             case OP_COMPETE_OVER_NOTICE:

@@ -222,6 +222,7 @@ public class MainLogic : CompeteLogic
             yield return 0;
         if (!ReadCompeteConfig(config))
             yield break;
+        CompeteTipsDlg.Instance().SetRoomConfig(GetCurrentCompeteConfig());
         mjObject = (GameObject)mj.assetBundle.mainAsset;
         GenerateMJ(false);
         foreach (IResource h in hand)

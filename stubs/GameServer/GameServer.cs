@@ -3,7 +3,9 @@
 // address; authen -> OK or the error the request deserves; competition authen -> the waiting count
 // and the start notice; then the table with the player and three others, who discard what they
 // draw. The local player's discards and claims are played out; a hand ends drawn when the wall runs
-// out or with the local player's win, scored by the game's JudgeCard. It plays no mahjong of its own.
+// out or with the local player's win, scored by the game's JudgeCard. On the competition link it
+// sends the start time and the rank after each hand and, on the path its options choose, the
+// elimination (with revive), or the promotion to the final and the placing. It plays no mahjong of its own.
 using System;
 using System.Collections.Generic;
 using System.Net;
@@ -26,6 +28,13 @@ public class GameServer
     // A stacked deal (tile bytes): the local player's 13 tiles, then the first tile drawn in the hand.
     public List<int> Stacked = new List<int>();
     public Action<string> Log = Console.WriteLine;
+    // The competition's path: "" plays hands on; "eliminated" puts the player out at Place after Hands
+    // hands (revive offered when Revive); "final" promotes the player after Hands hands, plays
+    // FinalHands hands in the final and places the player at Place.
+    public string Compete = "";
+    public int Hands = 1, FinalHands = 1, Place = 0;
+    public bool Revive = true;
+    public const int ENTRANTS = 16, COMPETE_AMOUNT = 10000;
 
     class Link
     {
@@ -45,8 +54,9 @@ public class GameServer
     }
 
     List<TcpListener> m_listeners = new List<TcpListener>();
-    Link m_game;
-    int m_iUserID;
+    Link m_game, m_compete;
+    int m_iUserID, m_iHandsPlayed;
+    int[] m_amounts = new int[4];
 
     // the table
     Random m_rand;
@@ -128,6 +138,14 @@ public class GameServer
         return b[0] | b[1] << 8 | b[2] << 16 | b[3] << 24;
     }
 
+    // Runs a step of the competition a little later (real time), so that each of its screens shows.
+    void After(int ms, Action step)
+    {
+        Thread t = new Thread(() => { Thread.Sleep(ms); lock (this) step(); });
+        t.IsBackground = true;
+        t.Start();
+    }
+
     #region signup, authen, competition
     void OnSignup(Link link, byte type, byte[] body)
     {
@@ -166,6 +184,7 @@ public class GameServer
                 link.Send(COMMON_MESSAGE_ID.COMMON_MESSAGE_ID_AUTHEN_RES, Authen(body, true));
                 break;
             case OP_READY_REQ:
+                if (m_iHandsPlayed == 0) m_compete.Send(OP_COMPETE_START_TIME_NOTICE, new CompeteStartTimeNoticeDef());
                 Deal();
                 break;
             case (byte)MSG_ID.MSG_SENDCARDS_REQ:
@@ -190,20 +209,44 @@ public class GameServer
 
     void OnCompete(Link link, byte type, byte[] body)
     {
+        if (type == OP_COMPETE_SIGNUP_AGAIN_REQ)
+        {
+            // revived: back in the preliminaries, waiting for a table
+            link.Send(OP_COMPETE_SIGNUP_AGAIN_RES, new CompeteSignupAgainResDef { cError = 0, iFirstMoney = 10000 });
+            link.Send(OP_COMPETE_WAIT_DESK_NOTICE, new CompeteWaitDeskNoticeDef { iWaitDeskCount = 3 });
+            Log("[server] revived, waiting for a table");
+            return;
+        }
         if (type != COMMON_MESSAGE_ID.COMMON_MESSAGE_ID_AUTHEN_REQ || m_game == null) return;
         if (Authen(body, false).cError != 0) return;
-        link.Send(215, new CompeteWaitPlayerNumNoticeDef { iCurWaitPlayerNum = 4 });
-        // The table is full: the competition starts and the player is seated with three others.
-        m_game.Send(COMMON_MESSAGE_ID.COMMON_MESSAGE_ID_3D_START_COMPLETE_NOTICE, new CompeteStateNoticeDef { iState = 1 });
+        m_compete = link;
+        // The players join one by one; when the table is full the competition starts.
+        for (int n = 1; n <= 4; n++)
+        {
+            int joined = n;
+            After(300 * n, () => link.Send(215, new CompeteWaitPlayerNumNoticeDef { iCurWaitPlayerNum = joined }));
+        }
+        After(1500, () =>
+        {
+            // The competition starts and the player is seated with three others, each with the initial amount.
+            m_game.Send(COMMON_MESSAGE_ID.COMMON_MESSAGE_ID_3D_START_COMPLETE_NOTICE, new CompeteStateNoticeDef { iState = 1 });
+            for (int i = 0; i < 4; i++) m_amounts[i] = COMPETE_AMOUNT;
+            SitDown();
+            Log("[server] competition starts, table seated");
+        });
+    }
+
+    // The player and three others sit down with their competition amounts; the client then asks to be ready.
+    void SitDown()
+    {
         List<byte> sit = new List<byte>(XConvert.ToByte(new SitDownResDef { iTableNum = 1, cTableNumExtra = LOCAL, cPlayerNum = 4 }));
         for (int i = 0; i < 4; i++)
             sit.AddRange(XConvert.ToByte(new PlayerInfoDef
             {
                 cTableNumExtra = (sbyte)i, cSexType = (byte)(i % 2), iUserID = i == LOCAL ? m_iUserID : 900 + i,
-                szNickName = i == LOCAL ? "玩家" + m_iUserID : "对手" + i, iFirstMoney = 10000
+                szNickName = i == LOCAL ? "玩家" + m_iUserID : "对手" + i, iFirstMoney = 10000, iCompeteAmount = m_amounts[i]
             }));
         m_game.Send(OP_SITDOWN_RES, sit.ToArray());
-        Log("[server] competition starts, table seated");
     }
     #endregion
 
@@ -464,8 +507,55 @@ public class GameServer
         else
             Log("[server] the wall is empty: a drawn game");
         m_game.Send((byte)MSG_ID.MSG_P2TR_GAMERESULT, res);
+        m_iHandsPlayed++;
+        for (int i = 0; i < 4; i++) m_amounts[i] += res.iAmountResult[i];
+        m_compete.Send(OP_COMPETE_RANK_NOTICE, new CompeteRankNoticeDef
+        {
+            iCurRank = RankOf(LOCAL), iLeftPlayer = Math.Max(4, ENTRANTS - 4 * m_iHandsPlayed), iCompeteAmount = m_amounts[LOCAL]
+        });
+        if (Compete == "eliminated" && m_iHandsPlayed == Hands)
+        {
+            After(1000, () => m_compete.Send(OP_COMPETE_FAILED_NOTICE, new CompeteFailedNoticeDef { iOrder = Place > 0 ? Place : 12, iCanSignup = Revive ? 1 : 0 }));
+            Log("[server] eliminated in the preliminaries");
+            return;
+        }
+        if (Compete == "final" && m_iHandsPlayed == Hands)
+        {
+            // the preliminaries end: waiting for the other tables, then promoted to the final
+            m_compete.Send(OP_COMPETE_STATUS_NOTICE, new CompeteStatusNoticeDef { iStepState = (int)CompeteLogic.COMPETE_STATUS.SIGNUP_END });
+            After(1000, () =>
+            {
+                m_compete.Send(OP_COMPETE_STATUS_NOTICE, new CompeteStatusNoticeDef { iStepState = (int)CompeteLogic.COMPETE_STATUS.FINAL_RUNNING });
+                CompeteBrevetNoticeDef brevet = new CompeteBrevetNoticeDef { iRound = 1 };
+                for (int i = 0; i < 4; i++)
+                {
+                    brevet.iRank[i] = RankOf(i);
+                    brevet.cTag[i] = 1;
+                    brevet.cPass[i] = (sbyte)(i == LOCAL || brevet.iRank[i] <= 2 ? 1 : 0);
+                }
+                m_compete.Send(OP_COMPETE_BREVET_NOTICE, brevet);
+                Log("[server] promoted to the final");
+                SitDown();
+            });
+            return;
+        }
+        if (Compete == "final" && m_iHandsPlayed == Hands + FinalHands)
+        {
+            After(1000, () => m_compete.Send(OP_COMPETE_OVER_NOTICE, new CompeteOverNoticeDef { iOrder = Place > 0 ? Place : 1 }));
+            Log("[server] the competition is over");
+            return;
+        }
         // The next hand follows at once: the client asks to be ready only when it sits down.
         Deal();
+    }
+
+    // The seat's place at the table by its competition amount.
+    int RankOf(int seat)
+    {
+        int rank = 1;
+        for (int i = 0; i < 4; i++)
+            if (m_amounts[i] > m_amounts[seat] || (m_amounts[i] == m_amounts[seat] && i < seat)) rank++;
+        return rank;
     }
     #endregion
 
@@ -483,6 +573,11 @@ public class GameServer
                 case "--signup-error": server.SignupError = sbyte.Parse(v); break;
                 case "--authen-error": server.AuthenError = sbyte.Parse(v); break;
                 case "--full": server.FullServers = int.Parse(v); break;
+                case "--compete": server.Compete = v; break;
+                case "--hands": server.Hands = int.Parse(v); break;
+                case "--final-hands": server.FinalHands = int.Parse(v); break;
+                case "--place": server.Place = int.Parse(v); break;
+                case "--revive": server.Revive = v != "0"; break;
                 case "--hand": foreach (string t in v.Split(',')) server.Stacked.Add(Convert.ToInt32(t, 16)); break;
             }
         }

@@ -29,7 +29,7 @@ static class Game
         foreach (NetClient c in new[] { CommonData.m_cGameClient, CommonData.m_cNetAllStack }) { c.Disconnect(); c.LockDelayMsg(false); }
         typeof(PackDlg).GetField("m_pSelf", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
         Player.Start(Path.Combine(Root, "webplayer"), Path.Combine(dir, "prefs.txt"), Path.Combine(dir, "config.txt"),
-            10001, token, room, signup, offline, false);
+            10001, token, room, signup, offline, System.Environment.GetEnvironmentVariable("MJ_LOG") != null);
     }
 
     // A fresh page with the boot object's services (Updater, MessageBox, ResourceManager), run until ready.

@@ -15,15 +15,18 @@ public class OnlineTests
         return port;
     }
 
+    // four concealed pungs waiting on the 9 of dots, which the dealer draws (and discards)
+    static readonly int[] PUNGS = { 0x12, 0x12, 0x12, 0x05, 0x05, 0x05, 0x27, 0x27, 0x27, 0x23, 0x23, 0x23, 0x09, 0x09 };
+
     // The server stand-in on free ports, and the Player's start against it.
     static GameServer Start(string token, List<string> log, params int[] hand)
     {
-        return Start(token, 1, 0, log, hand);
+        return Start(new GameServer(), token, 1, log, hand);
     }
 
-    static GameServer Start(string token, int room, int fullServers, List<string> log, params int[] hand)
+    static GameServer Start(GameServer server, string token, int room, List<string> log, params int[] hand)
     {
-        GameServer server = new GameServer { SignupPort = FreePort(), GamePort = FreePort(), Seed = 1, Log = log.Add, FullServers = fullServers };
+        server.SignupPort = FreePort(); server.GamePort = FreePort(); server.Seed = 1; server.Log = log.Add;
         server.Stacked.AddRange(hand);
         server.Start();
         Game.StartPlayer(false, "127.0.0.1:" + server.SignupPort, token, room);
@@ -48,7 +51,7 @@ public class OnlineTests
 
         // a practice room walks the server list: the first answers that the room is full
         log.Clear();
-        server = Start(GameServer.TokenOf(10001), 2, 1, log);
+        server = Start(new GameServer { FullServers = 1 }, GameServer.TokenOf(10001), 2, log);
         RunUntil(() => log.Contains("[server] competition starts, table seated"));
         server.Stop();
         Assert.Equal(new[] { "[server] authen user 10001 error 2", "[server] authen user 10001 ok" }, log.FindAll(l => l.Contains("authen")).GetRange(0, 2));
@@ -62,10 +65,9 @@ public class OnlineTests
     [Fact]
     public void TheLocalPlayerWinsOnTheFirstDiscardAndThenSelfDrawnWithTheCachedHuEffect()
     {
-        // four concealed pungs waiting on the 9 of dots, which the dealer draws and discards; the next
-        // hand the local player deals and draws it
+        // the winning tile is discarded by the dealer, and the next hand the local player deals and draws it
         List<string> log = new List<string>();
-        GameServer server = Start(GameServer.TokenOf(10001), log, 0x12, 0x12, 0x12, 0x05, 0x05, 0x05, 0x27, 0x27, 0x27, 0x23, 0x23, 0x23, 0x09, 0x09);
+        GameServer server = Start(GameServer.TokenOf(10001), log, PUNGS);
         UnityPlayer.Feed("click BTNHU");
         RunUntil(() => UnityPlayer.LastScreen.Contains("<AccountType"));
         Assert.Contains("<AccountType12>", UnityPlayer.LastScreen);
@@ -91,5 +93,44 @@ public class OnlineTests
         server.Stop();
         Assert.True(UnityPlayer.HasQuit);
         Assert.Contains("[server] the player leaves the table", log);
+    }
+
+    [Fact]
+    public void EliminatedInThePreliminariesTheRevivedPlayerWaitsForATable()
+    {
+        List<string> log = new List<string>();
+        GameServer server = Start(new GameServer { Compete = "eliminated" }, GameServer.TokenOf(10001), 1, log, PUNGS);
+        UnityPlayer.Feed("click BTNHU");
+        RunUntil(() => UnityPlayer.LastScreen.Contains("[COMPETEINFO_REVIVE]"));
+        // the rank after the hand: first at the table with the win's points on the initial amount
+        Assert.Contains("<COMPETEINFO_PRE_FAILED>", UnityPlayer.LastScreen);
+        UnityPlayer.Feed("click COMPETEINFO_REVIVE");
+        RunUntil(() => UnityPlayer.LastScreen.Contains("复活吗?"));
+        UnityPlayer.Feed("click MessageBoxOK");
+        RunUntil(() => UnityPlayer.LastScreen.Contains("<WAITDESK_BACK>"));
+        server.Stop();
+        Assert.Contains("<WAITDESK_BACK>", UnityPlayer.LastScreen);
+        Assert.Contains("[server] revived, waiting for a table", log);
+    }
+
+    [Fact]
+    public void PromotedToTheFinalThePlayerPlaysItAndIsPlacedWithGoldAndYuanbao()
+    {
+        List<string> log = new List<string>();
+        GameServer server = Start(new GameServer { Compete = "final", Place = 1 }, GameServer.TokenOf(10001), 1, log, PUNGS);
+        UnityPlayer.Feed("click BTNHU");
+        RunUntil(() => UnityPlayer.LastScreen.Contains("<COMPETEINFO_PRE_PASS>"));
+        Assert.Contains("<COMPETEUI_ST_FINAL>", UnityPlayer.LastScreen);
+        UnityPlayer.Feed("click BTNHU");
+        RunUntil(() => UnityPlayer.LastScreen.Contains("[COMPETEINFO_OK2]"));
+        Assert.Contains("<COMPETEINFO_WIN_1ST>", UnityPlayer.LastScreen);
+        Assert.Contains("<COMPETEINFO_AWARD_JB>", UnityPlayer.LastScreen);
+        Assert.Contains("<COMPETEINFO_AWARD_YB>", UnityPlayer.LastScreen);
+        UnityPlayer.Feed("click COMPETEINFO_OK2");
+        RunUntil(() => UnityPlayer.HasQuit);
+        server.Stop();
+        Assert.True(UnityPlayer.HasQuit);
+        Assert.Equal(2, log.FindAll(l => l.StartsWith("[server] seat 1 wins")).Count);
+        Assert.Empty(UnityPlayer.Exceptions);
     }
 }
