@@ -53,6 +53,8 @@ public static class Player
     public static GameCentre Start(string webplayer, string prefs, string config, int user, string token, int room, string signup, bool offline, bool log)
     {
         UnityPlayer.Reset();
+        UnityPlayer.Content = typeof(MainLogic).Assembly;
+        UnityPlayer.ResetStatics();
         UnityPlayer.ShowLog = log;
         UnityPlayer.MinFrameMs = offline ? 0 : 1;
         PlayerPrefs.FilePath = prefs;
@@ -62,7 +64,8 @@ public static class Player
         centre.WriteLobbyPrefs(user, token, room, hostPort[0], int.Parse(hostPort[1]));
 
         UnityPlayer.RegisterScene(LobbyLevelLoader.LEVEL_NAME, BuildGameScene);
-        new GameObject(BOOT_OBJECT).AddComponent<LobbyLevelLoader>();
+        UnityPlayer.Boot = () => new GameObject(BOOT_OBJECT).AddComponent<LobbyLevelLoader>();
+        UnityPlayer.Boot();
         return centre;
     }
 

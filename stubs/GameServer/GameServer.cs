@@ -34,6 +34,8 @@ public class GameServer
     public string Compete = "";
     public int Hands = 1, FinalHands = 1, Place = 0;
     public bool Revive = true;
+    // The game link drops after this many discards in a hand (0: never); the table waits for the player.
+    public int DropAfter = 0;
     public const int ENTRANTS = 16, COMPETE_AMOUNT = 10000;
 
     class Link
@@ -47,7 +49,7 @@ public class GameServer
             body.CopyTo(buf, 5);
             lock (this)
             {
-                try { socket.Send(buf); } catch (SocketException) { }
+                try { socket.Send(buf); } catch (Exception e) when (e is SocketException || e is ObjectDisposedException) { }
             }
         }
         public void Send(byte type, object msg) { Send(type, XConvert.ToByte(msg)); }
@@ -55,16 +57,19 @@ public class GameServer
 
     List<TcpListener> m_listeners = new List<TcpListener>();
     Link m_game, m_compete;
-    int m_iUserID, m_iHandsPlayed;
+    int m_iUserID, m_iHandsPlayed, m_iDiscards;
+    // seated at a running table; away from it (the link gone), offered the rejoin; what the table does on the return
+    bool m_bSeated, m_bAway, m_bRejoinOffered;
+    Action m_resume;
     int[] m_amounts = new int[4];
 
     // the table
     Random m_rand;
     List<int> m_wall = new List<int>();
     List<int>[] m_hands = new List<int>[4];
-    List<int>[] m_flowers = new List<int>[4];
+    List<int>[] m_flowers = new List<int>[4], m_discards = new List<int>[4];
     ResultTypeDef[] m_melds = new ResultTypeDef[4];
-    int m_iDealer = -1, m_iCur, m_iTableCard, m_iDiscarder, m_iLastDraw;
+    int m_iDealer = -1, m_iCur, m_iTableCard, m_iDiscarder, m_iLastDraw, m_iFirstMoIndex;
     bool m_bOffered;
 
     public void Start()
@@ -115,9 +120,17 @@ public class GameServer
         }
         catch (Exception e)
         {
-            if (!(e is SocketException)) Log("[server] " + e);
+            if (!(e is SocketException || e is ObjectDisposedException)) Log("[server] " + e);
         }
         link.socket.Close();
+        lock (this)
+        {
+            if (link != m_game || !m_bSeated || m_bAway) return;
+            // the player left the running table: it waits
+            m_bAway = true;
+            m_resume = null;
+            Log("[server] the player is away from the table");
+        }
     }
 
     static byte[] ReadExactly(Socket s, int len)
@@ -167,6 +180,12 @@ public class GameServer
     AuthenResDef Authen(byte[] body, bool game)
     {
         AuthenReqDef req = XConvert.ToObject<AuthenReqDef>(body);
+        if (game && m_bAway && req.iUserID == m_iUserID && req.szUserToken == TokenOf(req.iUserID))
+        {
+            // the player's table runs: the locked signup and game servers, where the player may rejoin
+            Log("[server] authen user " + req.iUserID + ": playing at a table");
+            return new AuthenResDef { iPlaySignupServerID = 1, iPlayServerID = 1 };
+        }
         sbyte error = AuthenError;
         if (game && m_iAuthens++ < FullServers) error = ARD_COMMON_AUTHEN_ERROR.ARD_COMMON_AUTHEN_ERROR_ROOM_FULL;
         if (error == 0 && req.szUserToken != TokenOf(req.iUserID)) error = ARD_COMMON_AUTHEN_ERROR.ARD_COMMON_AUTHEN_ERROR_PASSWORD;
@@ -181,7 +200,14 @@ public class GameServer
         {
             case COMMON_MESSAGE_ID.COMMON_MESSAGE_ID_AUTHEN_REQ:
                 m_game = link;
-                link.Send(COMMON_MESSAGE_ID.COMMON_MESSAGE_ID_AUTHEN_RES, Authen(body, true));
+                if (m_bRejoinOffered)
+                {
+                    Rejoin();
+                    break;
+                }
+                AuthenResDef res = Authen(body, true);
+                m_bRejoinOffered = res.iPlayServerID > 0;
+                link.Send(COMMON_MESSAGE_ID.COMMON_MESSAGE_ID_AUTHEN_RES, res);
                 break;
             case OP_READY_REQ:
                 if (m_iHandsPlayed == 0) m_compete.Send(OP_COMPETE_START_TIME_NOTICE, new CompeteStartTimeNoticeDef());
@@ -219,6 +245,13 @@ public class GameServer
         }
         if (type != COMMON_MESSAGE_ID.COMMON_MESSAGE_ID_AUTHEN_REQ || m_game == null) return;
         if (Authen(body, false).cError != 0) return;
+        if (m_bSeated)
+        {
+            // a rejoin: the competition goes on, no new start and no new seat
+            m_compete = link;
+            link.Send(OP_COMPETE_STATUS_NOTICE, new CompeteStatusNoticeDef { iStepState = (int)CompeteLogic.COMPETE_STATUS.SIGNUP_CHECK });
+            return;
+        }
         m_compete = link;
         // The players join one by one; when the table is full the competition starts.
         for (int n = 1; n <= 4; n++)
@@ -231,6 +264,7 @@ public class GameServer
             // The competition starts and the player is seated with three others, each with the initial amount.
             m_game.Send(COMMON_MESSAGE_ID.COMMON_MESSAGE_ID_3D_START_COMPLETE_NOTICE, new CompeteStateNoticeDef { iState = 1 });
             for (int i = 0; i < 4; i++) m_amounts[i] = COMPETE_AMOUNT;
+            m_bSeated = true;
             SitDown();
             Log("[server] competition starts, table seated");
         });
@@ -240,13 +274,53 @@ public class GameServer
     void SitDown()
     {
         List<byte> sit = new List<byte>(XConvert.ToByte(new SitDownResDef { iTableNum = 1, cTableNumExtra = LOCAL, cPlayerNum = 4 }));
+        AddPlayers(sit);
+        m_game.Send(OP_SITDOWN_RES, sit.ToArray());
+    }
+
+    void AddPlayers(List<byte> msg)
+    {
         for (int i = 0; i < 4; i++)
-            sit.AddRange(XConvert.ToByte(new PlayerInfoDef
+            msg.AddRange(XConvert.ToByte(new PlayerInfoDef
             {
                 cTableNumExtra = (sbyte)i, cSexType = (byte)(i % 2), iUserID = i == LOCAL ? m_iUserID : 900 + i,
                 szNickName = i == LOCAL ? "玩家" + m_iUserID : "对手" + i, iFirstMoney = 10000, iCompeteAmount = m_amounts[i]
             }));
-        m_game.Send(OP_SITDOWN_RES, sit.ToArray());
+    }
+
+    // The player is back at the table: the rejoin (212), then the table as it stands (105), and play goes on.
+    void Rejoin()
+    {
+        m_bAway = m_bRejoinOffered = false;
+        m_game.Send(COMMON_MESSAGE_ID.COMMON_MESSAGE_ID_3D_COMPLETE_AGAIN_LOGIN_RES, new CompeteAgainLoginResDef());
+        List<byte> msg = new List<byte>(XConvert.ToByte(new AgainLoginResDef { cTableNumExtra = LOCAL, cPlayerNum = 4 }));
+        AddPlayers(msg);
+        AgainGameLoginResDef table = new AgainGameLoginResDef
+        {
+            iTime = IPAddress.HostToNetworkOrder(10), cQuanFengValue = 1, cMainPlayer = (sbyte)m_iDealer, cCurMoPlayer = (sbyte)m_iCur,
+            cCurGetPlayer = (sbyte)(m_hands[m_iCur].Count % 3 == 2 ? m_iCur : -1), cTableCardPlayer = (sbyte)m_iDiscarder,
+            cTableCard = (sbyte)m_iTableCard, cFirstMoPlayer = (sbyte)m_iDealer, cFirstMoIndex = (sbyte)m_iFirstMoIndex,
+            iDiMoney = TAI_FEN, iEachTaiMoney = TAI_FEN
+        };
+        for (int i = 0; i < 4; i++)
+        {
+            table.cHandCardsNum[i] = (sbyte)m_hands[i].Count;
+            for (int j = 0; j < m_hands[i].Count; j++) table.cHandCards[i * 14 + j] = (sbyte)m_hands[i][j];
+            for (int j = 0; j < m_discards[i].Count; j++) table.cSendCards[i * 22 + j] = (sbyte)m_discards[i][j];
+            for (int j = 0; j < m_flowers[i].Count; j++) table.cHandHuaCards[i * 8 + j] = (sbyte)m_flowers[i][j];
+            table.resultType[i] = m_melds[i];
+        }
+        msg.AddRange(XConvert.ToByte(table));
+        m_game.Send(OP_AGAIN_LOGIN_RES, msg.ToArray());
+        Log("[server] the player rejoins the table");
+        if (m_resume != null) m_resume();
+        else if (m_bOffered)
+        {
+            // the offer went with the link: the claim is passed
+            m_bOffered = false;
+            Draw((m_iDiscarder + 1) % 4);
+        }
+        m_resume = null;
     }
     #endregion
 
@@ -273,11 +347,13 @@ public class GameServer
             m_wall[at] = Stacked[k];
         }
         m_iDealer = m_iDealer < 0 ? m_rand.Next(4) : (m_iDealer + 1) % 4;
+        m_iDiscards = 0;
         for (int i = 0; i < 4; i++)
         {
             m_hands[i] = m_wall.GetRange(0, 13);
             m_wall.RemoveRange(0, 13);
             m_flowers[i] = new List<int>();
+            m_discards[i] = new List<int>();
             m_melds[i] = new ResultTypeDef();
         }
         m_game.Send(OP_READY_NOTICE, new ReadyNoticeDef { iUserID = m_iUserID });
@@ -290,6 +366,7 @@ public class GameServer
         for (int i = 0; i < 4; i++) deal.iMengFengValue[i] = i + 1;
         deal.cFirstMoPlayer = (sbyte)m_iDealer;
         deal.cFirstMoIndex = (sbyte)(18 - (deal.cPoint0[0] + deal.cPoint0[1]));
+        m_iFirstMoIndex = deal.cFirstMoIndex;
         for (int i = 0; i < 13; i++) deal.cCards[i] = (sbyte)m_hands[LOCAL][i];
         m_game.Send((byte)MSG_ID.MSG_P2TR_GIVECARD, deal);
 
@@ -350,6 +427,22 @@ public class GameServer
         }
         m_iTableCard = card;
         m_iDiscarder = seat;
+        m_discards[seat].Add(card);
+        if (++m_iDiscards == DropAfter)
+        {
+            // the game link drops; the table goes on when the player is back
+            m_resume = () => Claims(seat, card);
+            m_bAway = true;
+            Log("[server] the game link drops after " + m_iDiscards + " discards");
+            m_game.socket.Close();
+            return;
+        }
+        Claims(seat, card);
+    }
+
+    // After a discard: the local player's claims are offered, else the next seat draws.
+    void Claims(int seat, int card)
+    {
         if (seat != LOCAL)
         {
             OtherSpecialReq other = new OtherSpecialReq(0);
@@ -393,6 +486,7 @@ public class GameServer
             // the answer to an offer on another seat's discard
             m_bOffered = false;
             int t = m_iTableCard;
+            if (req.cType >= 1 && req.cType <= 3) m_discards[m_iDiscarder].RemoveAt(m_discards[m_iDiscarder].Count - 1);
             switch (req.cType)
             {
                 case 1:
@@ -578,6 +672,7 @@ public class GameServer
                 case "--final-hands": server.FinalHands = int.Parse(v); break;
                 case "--place": server.Place = int.Parse(v); break;
                 case "--revive": server.Revive = v != "0"; break;
+                case "--drop-after": server.DropAfter = int.Parse(v); break;
                 case "--hand": foreach (string t in v.Split(',')) server.Stacked.Add(Convert.ToInt32(t, 16)); break;
             }
         }

@@ -291,7 +291,7 @@ namespace UnityEngine
         public string text { get { return System.Text.Encoding.UTF8.GetString(bytes); } }
         public Texture2D texture { get { Texture2D t = new Texture2D(4, 4); t.LoadImage(bytes); return t; } }
         public AssetBundle assetBundle { get { return AssetBundle.Parse(bytes); } }
-        public void LoadUnityWeb() { UnityPlayer.Log("[log] LoadUnityWeb ", url); }
+        public void LoadUnityWeb() { UnityPlayer.LoadUnityWeb(); }
         public void Dispose() { }
     }
 

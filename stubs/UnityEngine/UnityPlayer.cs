@@ -26,6 +26,11 @@ namespace UnityEngine
         static System.Diagnostics.Stopwatch s_frameClock = System.Diagnostics.Stopwatch.StartNew();
         // Input lines for the host (for example the window's close button); true when taken.
         public static Func<string, bool> HostInput;
+        // Builds the web player's first object; run again when WWW.LoadUnityWeb replaces the content.
+        public static Action Boot;
+        // The web player's code, whose statics start anew with each content (as in a new player).
+        public static Assembly Content;
+        static bool s_relaunch;
 
         static List<GameObject> s_roots = new List<GameObject>();
         static List<MonoBehaviour> s_behaviours = new List<MonoBehaviour>();
@@ -87,13 +92,45 @@ namespace UnityEngine
         // Destroys every object and clears the clock's queues (the input, scenes and time stay).
         public static void Reset()
         {
-            foreach (GameObject go in s_roots.ToArray()) go.DestroyTree();
-            s_roots.Clear(); s_behaviours.Clear(); s_invokes.Clear(); s_coroutines.Clear(); s_destroyLater.Clear();
+            Unload();
             s_input.Clear(); s_click = null; s_keysDown.Clear(); s_waitUntil = 0;
             s_quitRequested = s_quitCancelled = HasQuit = false;
-            s_pendingLevel = null; LastScreen = ""; Exceptions.Clear(); MinFrameMs = 0;
+            Exceptions.Clear(); MinFrameMs = 0;
+        }
+
+        static void Unload()
+        {
+            foreach (GameObject go in s_roots.ToArray()) go.DestroyTree();
+            s_roots.Clear(); s_behaviours.Clear(); s_invokes.Clear(); s_coroutines.Clear(); s_destroyLater.Clear();
+            s_pendingLevel = null; LastScreen = ""; s_relaunch = false;
             Application.s_loadedLevelName = "";
         }
+
+        // Every static field of the content back to its initial value: defaults, then the type initializers.
+        public static void ResetStatics()
+        {
+            if (Content == null) return;
+            List<Type> types = new List<Type>();
+            foreach (Type t in Content.GetTypes())
+            {
+                if (t.ContainsGenericParameters) continue;
+                foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                    if (!f.IsLiteral && !f.IsInitOnly) f.SetValue(null, f.FieldType.IsValueType ? Activator.CreateInstance(f.FieldType) : null);
+                if (t.TypeInitializer != null) types.Add(t);
+            }
+            foreach (Type t in types)
+            {
+                System.Reflection.Emit.DynamicMethod init = new System.Reflection.Emit.DynamicMethod("init", null, Type.EmptyTypes, t.Module, true);
+                System.Reflection.Emit.ILGenerator il = init.GetILGenerator();
+                il.Emit(System.Reflection.Emit.OpCodes.Call, t.TypeInitializer);
+                il.Emit(System.Reflection.Emit.OpCodes.Ret);
+                ((Action)init.CreateDelegate(typeof(Action)))();
+            }
+        }
+
+        // The loaded web player replaces the running one at the end of the frame: every object goes and the
+        // boot starts again (the input, time, PlayerPrefs and the host stay).
+        internal static void LoadUnityWeb() { s_relaunch = true; }
         #endregion
 
         #region reflection
@@ -314,6 +351,16 @@ namespace UnityEngine
                 s_pendingLevel = null;
                 LoadScene(level);
                 op.isDone = true; op.progress = 1;
+            }
+
+            if (s_relaunch)
+            {
+                // the old content quits, the new one starts from its boot
+                foreach (MonoBehaviour mb in s_behaviours.ToArray()) if (mb) CallMethod(mb, "OnApplicationQuit", null);
+                Unload();
+                ResetStatics();
+                Output("[player] the web player restarts");
+                Boot();
             }
 
             if (s_quitRequested)

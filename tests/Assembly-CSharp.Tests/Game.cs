@@ -25,9 +25,8 @@ static class Game
     public static void StartPlayer(bool offline, string signup = "127.0.0.1:1", string token = "token", int room = 1, string dir = null)
     {
         dir = dir ?? Directory.CreateTempSubdirectory().FullName;
-        // a new web player starts with its statics anew: the links and the pack are the new table's
-        foreach (NetClient c in new[] { CommonData.m_cGameClient, CommonData.m_cNetAllStack }) { c.Disconnect(); c.LockDelayMsg(false); }
-        typeof(PackDlg).GetField("m_pSelf", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
+        // the last run's links close with its process (the start gives the new one its statics anew)
+        foreach (NetClient c in new[] { CommonData.m_cGameClient, CommonData.m_cNetAllStack }) c.Disconnect();
         Player.Start(Path.Combine(Root, "webplayer"), Path.Combine(dir, "prefs.txt"), Path.Combine(dir, "config.txt"),
             10001, token, room, signup, offline, System.Environment.GetEnvironmentVariable("MJ_LOG") != null);
     }
