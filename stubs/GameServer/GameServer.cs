@@ -313,14 +313,16 @@ public class GameServer
         msg.AddRange(XConvert.ToByte(table));
         m_game.Send(OP_AGAIN_LOGIN_RES, msg.ToArray());
         Log("[server] the player rejoins the table");
-        if (m_resume != null) m_resume();
-        else if (m_bOffered)
+        Action resume = m_resume;
+        m_resume = null;
+        if (resume == null && m_bOffered)
         {
             // the offer went with the link: the claim is passed
             m_bOffered = false;
-            Draw((m_iDiscarder + 1) % 4);
+            resume = () => Draw((m_iDiscarder + 1) % 4);
         }
-        m_resume = null;
+        // the table goes on once the player has had the time to set it up again
+        if (resume != null) After(2000, resume);
     }
     #endregion
 
@@ -432,6 +434,7 @@ public class GameServer
         {
             // the game link drops; the table goes on when the player is back
             m_resume = () => Claims(seat, card);
+            DropAfter = 0;
             m_bAway = true;
             Log("[server] the game link drops after " + m_iDiscards + " discards");
             m_game.socket.Close();

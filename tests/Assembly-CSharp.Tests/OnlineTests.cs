@@ -133,4 +133,32 @@ public class OnlineTests
         Assert.Equal(2, log.FindAll(l => l.StartsWith("[server] seat 1 wins")).Count);
         Assert.Empty(UnityPlayer.Exceptions);
     }
+
+    static List<int> Hand()
+    {
+        List<int> hand = new List<int>();
+        foreach (object c in MainLogic.Instance().m_mjInHand) hand.Add((int)c);
+        hand.Sort();
+        return hand;
+    }
+
+    [Fact]
+    public void ADroppedLinkReloadsTheWebPlayerWhichRejoinsTheSameTableAndPlaysTheHandOut()
+    {
+        List<string> log = new List<string>();
+        GameServer server = Start(new GameServer { DropAfter = 3 }, GameServer.TokenOf(10001), 1, log);
+        RunUntil(() => UnityPlayer.LastScreen.Contains("网络连接错误,请重启客户端。"));
+        string left = System.Text.RegularExpressions.Regex.Match(UnityPlayer.LastScreen, "剩余\\d+张").Value;
+        Assert.StartsWith("剩余", left);
+        List<int> hand = Hand();
+        UnityPlayer.Feed("click MessageBoxOK");
+        RunUntil(() => UnityPlayer.LastScreen.Contains("现在进入么?"));
+        UnityPlayer.Feed("click MessageBoxOK");
+        RunUntil(() => UnityPlayer.LastScreen.Contains(left) && !UnityPlayer.LastScreen.Contains("[BTNlkcg]"));
+        Assert.Equal(hand, Hand());
+        RunUntil(() => UnityPlayer.LastScreen.Contains("<LIUJU_FRONT>") || UnityPlayer.LastScreen.Contains("<AccountHP"));
+        server.Stop();
+        Assert.Contains("[server] the player rejoins the table", log);
+        Assert.True(UnityPlayer.LastScreen.Contains("<LIUJU_FRONT>") || UnityPlayer.LastScreen.Contains("<AccountHP"), UnityPlayer.LastScreen);
+    }
 }
