@@ -23,7 +23,7 @@ public static class Player
         if (opt.ContainsKey("help"))
         {
             Console.WriteLine("options: --webplayer DIR --prefs FILE --config FILE --input FILE --frames N --user ID --token T"
-                + " --room N --signup HOST:PORT --offline --quiet");
+                + " --room N --signup HOST:PORT --web HOST:PORT --offline --quiet");
             return 0;
         }
         string root = AppContext.BaseDirectory;
@@ -33,7 +33,8 @@ public static class Player
 
         Start(Get(opt, "webplayer", Path.Combine(root ?? ".", "webplayer")), Get(opt, "prefs", Path.Combine(dir, "prefs.txt")),
             Get(opt, "config", Path.Combine(dir, "config.txt")), int.Parse(Get(opt, "user", "10001")), Get(opt, "token", "token10001"),
-            int.Parse(Get(opt, "room", "1")), Get(opt, "signup", "127.0.0.1:9100"), opt.ContainsKey("offline"), !opt.ContainsKey("quiet"));
+            int.Parse(Get(opt, "room", "1")), Get(opt, "signup", "127.0.0.1:9100"), opt.ContainsKey("offline"), !opt.ContainsKey("quiet"),
+            Get(opt, "web", null));
 
         if (opt.ContainsKey("input")) foreach (string line in File.ReadAllLines(opt["input"])) UnityPlayer.Feed(line);
         else if (Console.IsInputRedirected) { string line; while ((line = Console.ReadLine()) != null) UnityPlayer.Feed(line); }
@@ -49,12 +50,15 @@ public static class Player
         return opt.TryGetValue(key, out v) ? v : def;
     }
 
-    // The page, the lobby's PlayerPrefs, the scene builders and the boot scene.
-    public static GameCentre Start(string webplayer, string prefs, string config, int user, string token, int room, string signup, bool offline, bool log)
+    // The page, the lobby's PlayerPrefs, the scene builders and the boot scene; web, when given, is the
+    // web service's host (and port).
+    public static GameCentre Start(string webplayer, string prefs, string config, int user, string token, int room, string signup, bool offline, bool log,
+        string web = null)
     {
         UnityPlayer.Reset();
         UnityPlayer.Content = typeof(MainLogic).Assembly;
         UnityPlayer.ResetStatics();
+        if (web != null) HttpHelper.sDomain = web;
         UnityPlayer.ShowLog = log;
         UnityPlayer.MinFrameMs = offline ? 0 : 1;
         PlayerPrefs.FilePath = prefs;

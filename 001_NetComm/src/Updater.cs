@@ -134,9 +134,11 @@ public class Updater : MonoBehaviour
             string param = str;
 
             if( -1 != type ) {
-                // str carries the payload prefixed with the asset bundle base. param keeps the raw
-                // payload for handlers that need it unprefixed.
-                str = ResourceManager.AssetbundleBase + str;
+                // str carries the payload prefixed with the asset bundle base, except an http name,
+                // which ResourceManager keys as it is. param keeps the raw payload for handlers that
+                // need it unprefixed.
+                if (!str.StartsWith("http"))
+                    str = ResourceManager.AssetbundleBase + str;
                 switch ((MFC_MESSAGE)command) 
                 {
                     ///////////////////////////////////////////////////////////

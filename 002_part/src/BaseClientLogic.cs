@@ -1006,9 +1006,10 @@ public abstract class BaseClientLogic : BaseSceneManager {
     }
 
     IEnumerator _SendDisconnectImp(string url) {
-        // orgUrl is the real URL without the flag character. It is the copy saved for retry.
+        // orgUrl is the real URL without the flag character: the one sent, and the copy saved for
+        // retry.
         string orgUrl = url.Substring(0, url.Length - 1);
-        WWW www = new WWW(url);
+        WWW www = new WWW(orgUrl);
         while(!www.isDone)
             yield return 0;
         if (www.error != null) {

@@ -20,6 +20,8 @@ public class GameServer
     public const int DI_FEN = 500, TAI_FEN = 100;
 
     public int SignupPort = 9100, GamePort = 9200;
+    // The web service (the disconnect report and the other pages) on 127.0.0.1; 0: none.
+    public int WebPort = 9300;
     public sbyte SignupError = SIGNUPSERVER_USER_ERROR.SIGNUPSERVER_USER_ERROR_SUCCESS;
     public sbyte AuthenError = ARD_COMMON_AUTHEN_ERROR.ARD_COMMON_OK;
     // How many of the listed game servers (the first ones) answer that the room is full.
@@ -56,6 +58,7 @@ public class GameServer
     }
 
     List<TcpListener> m_listeners = new List<TcpListener>();
+    HttpListener m_web;
     Link m_game, m_compete;
     int m_iUserID, m_iHandsPlayed, m_iDiscards;
     // seated at a running table; away from it (the link gone), offered the rejoin; what the table does on the return
@@ -79,11 +82,37 @@ public class GameServer
         Listen(GamePort, OnGame);
         Listen(GamePort + 1, OnCompete);
         Log("[server] signup 127.0.0.1:" + SignupPort + ", game :" + GamePort + ", competition :" + (GamePort + 1));
+        if (WebPort > 0) StartWeb();
     }
 
     public void Stop()
     {
         foreach (TcpListener l in m_listeners) l.Stop();
+        if (m_web != null) m_web.Close();
+    }
+
+    // Each page request is logged and answered 200 with a line of the web service's form ("0|result=0").
+    public void StartWeb()
+    {
+        m_web = new HttpListener();
+        m_web.Prefixes.Add("http://127.0.0.1:" + WebPort + "/");
+        m_web.Start();
+        Log("[server] web service 127.0.0.1:" + WebPort);
+        Thread t = new Thread(() =>
+        {
+            while (true)
+            {
+                HttpListenerContext c;
+                try { c = m_web.GetContext(); } catch (Exception) { return; }
+                Log("[server] web " + Uri.UnescapeDataString(c.Request.Url.PathAndQuery));
+                byte[] body = System.Text.Encoding.UTF8.GetBytes("0|result=0\n");
+                c.Response.StatusCode = 200;
+                c.Response.OutputStream.Write(body, 0, body.Length);
+                c.Response.Close();
+            }
+        });
+        t.IsBackground = true;
+        t.Start();
     }
 
     void Listen(int port, Action<Link, byte, byte[]> handler)
@@ -666,6 +695,7 @@ public class GameServer
             {
                 case "--signup": server.SignupPort = int.Parse(v); break;
                 case "--game": server.GamePort = int.Parse(v); break;
+                case "--web": server.WebPort = int.Parse(v); break;
                 case "--seed": server.Seed = int.Parse(v); break;
                 case "--signup-error": server.SignupError = sbyte.Parse(v); break;
                 case "--authen-error": server.AuthenError = sbyte.Parse(v); break;

@@ -85,6 +85,14 @@ namespace MfcClient
             return link;
         }
 
+        static readonly System.Net.Http.HttpClient s_http = new System.Net.Http.HttpClient { Timeout = TimeSpan.FromSeconds(5) };
+
+        static bool Fetch(string url)
+        {
+            try { return s_http.GetAsync(url).Result.IsSuccessStatusCode; }
+            catch (AggregateException) { return false; }
+        }
+
         void Reply(int id, string payload) { m_replies.Enqueue(new KeyValuePair<string, string>("OnMessage", id + "," + payload)); }
 
         void Deliver()
@@ -134,7 +142,10 @@ namespace MfcClient
                 case UNITY_START: Reply(MFC_READMD5, payload); break;
                 case UNITY_UPDATE: case UNITY_SEC_IMP_UPDATE: case UNITY_IMP_UPDATE:
                     // MFC_UPDATE, MFC_SEC_IMP_UPDATE and MFC_IMP_UPDATE share the request's ordinal.
-                    if (File.Exists(Path.Combine(WebRoot, payload))) Reply(id, payload);
+                    // An http name is fetched for the web player and answered under that name.
+                    int http = payload.IndexOf("http");
+                    if (http >= 0) payload = payload.Substring(http);
+                    if (http >= 0 ? Fetch(payload) : File.Exists(Path.Combine(WebRoot, payload))) Reply(id, payload);
                     else
                     {
                         Console.Error.WriteLine("[centre] missing " + payload);

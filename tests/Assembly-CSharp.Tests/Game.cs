@@ -22,13 +22,13 @@ static class Game
 
     // The Player's start, as the game centre starts the web player, with the PlayerPrefs and config in
     // dir (fresh ones by default).
-    public static void StartPlayer(bool offline, string signup = "127.0.0.1:1", string token = "token", int room = 1, string dir = null)
+    public static void StartPlayer(bool offline, string signup = "127.0.0.1:1", string token = "token", int room = 1, string dir = null, string web = null)
     {
         dir = dir ?? Directory.CreateTempSubdirectory().FullName;
         // the last run's links close with its process (the start gives the new one its statics anew)
         foreach (NetClient c in new[] { CommonData.m_cGameClient, CommonData.m_cNetAllStack }) c.Disconnect();
         Player.Start(Path.Combine(Root, "webplayer"), Path.Combine(dir, "prefs.txt"), Path.Combine(dir, "config.txt"),
-            10001, token, room, signup, offline, System.Environment.GetEnvironmentVariable("MJ_LOG") != null);
+            10001, token, room, signup, offline, false, web);
     }
 
     // A fresh page with the boot object's services (Updater, MessageBox, ResourceManager), run until ready.

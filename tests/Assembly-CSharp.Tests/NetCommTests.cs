@@ -97,4 +97,24 @@ public class NetCommTests
             Assert.Equal(port, ((IPEndPoint)p.addr).Port);
         }
     }
+
+    [Fact]
+    public void UrlDataFetchesAPageThroughTheGameCentreAndParsesItsLines()
+    {
+        Game.Boot();
+        TcpListener l = new TcpListener(IPAddress.Loopback, 0);
+        l.Start();
+        int port = ((IPEndPoint)l.LocalEndpoint).Port;
+        l.Stop();
+        GameServer web = new GameServer { WebPort = port, Log = s => { } };
+        web.StartWeb();
+        UrlData data = new UrlData();
+        data.Request("http://127.0.0.1:" + port + "/getUserInfo.do?userId=10001", true);
+        UnityPlayer.Run(500, data.IsReady);
+        web.Stop();
+        Assert.True(data.IsReady());
+        Assert.False(data.IsError());
+        Assert.Equal(1, data.GetLines());
+        Assert.Equal("0", data.GetValue(0, "result"));
+    }
 }

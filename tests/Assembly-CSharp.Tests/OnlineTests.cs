@@ -18,7 +18,10 @@ public class OnlineTests
     // four concealed pungs waiting on the 9 of dots, which the dealer draws (and discards)
     static readonly int[] PUNGS = { 0x12, 0x12, 0x12, 0x05, 0x05, 0x05, 0x27, 0x27, 0x27, 0x23, 0x23, 0x23, 0x09, 0x09 };
 
-    // The server stand-in on free ports, and the Player's start against it.
+    static int s_iWebPort;
+
+    // The server stand-in on free ports, and the Player's start against it (a server made with WebPort 0
+    // starts its web service later, on s_iWebPort).
     static GameServer Start(string token, List<string> log, params int[] hand)
     {
         return Start(new GameServer(), token, 1, log, hand);
@@ -27,9 +30,11 @@ public class OnlineTests
     static GameServer Start(GameServer server, string token, int room, List<string> log, params int[] hand)
     {
         server.SignupPort = FreePort(); server.GamePort = FreePort(); server.Seed = 1; server.Log = log.Add;
+        s_iWebPort = FreePort();
+        if (server.WebPort != 0) server.WebPort = s_iWebPort;
         server.Stacked.AddRange(hand);
         server.Start();
-        Game.StartPlayer(false, "127.0.0.1:" + server.SignupPort, token, room);
+        Game.StartPlayer(false, "127.0.0.1:" + server.SignupPort, token, room, web: "127.0.0.1:" + s_iWebPort);
         return server;
     }
 
@@ -143,11 +148,15 @@ public class OnlineTests
     }
 
     [Fact]
-    public void ADroppedLinkReloadsTheWebPlayerWhichRejoinsTheSameTableAndPlaysTheHandOut()
+    public void ADroppedLinkIsReportedAndReloadsTheWebPlayerWhichRejoinsTheSameTableAndPlaysTheHandOut()
     {
+        // the web service is down when the link drops: the report is stored, and sent again at the next table
         List<string> log = new List<string>();
-        GameServer server = Start(new GameServer { DropAfter = 3 }, GameServer.TokenOf(10001), 1, log);
-        RunUntil(() => UnityPlayer.LastScreen.Contains("网络连接错误,请重启客户端。"));
+        GameServer server = Start(new GameServer { DropAfter = 3, WebPort = 0 }, GameServer.TokenOf(10001), 1, log);
+        RunUntil(() => UnityPlayer.LastScreen.Contains("网络连接错误,请重启客户端。") && PlayerPrefsRW.GetDisconnectLogCount() == 1);
+        Assert.Equal(1, PlayerPrefsRW.GetDisconnectLogCount());
+        server.WebPort = s_iWebPort;
+        server.StartWeb();
         string left = System.Text.RegularExpressions.Regex.Match(UnityPlayer.LastScreen, "剩余\\d+张").Value;
         Assert.StartsWith("剩余", left);
         List<int> hand = Hand();
@@ -156,6 +165,8 @@ public class OnlineTests
         UnityPlayer.Feed("click MessageBoxOK");
         RunUntil(() => UnityPlayer.LastScreen.Contains(left) && !UnityPlayer.LastScreen.Contains("[BTNlkcg]"));
         Assert.Equal(hand, Hand());
+        RunUntil(() => PlayerPrefsRW.GetDisconnectLogCount() == 0);
+        Assert.Contains(log, l => l.StartsWith("[server] web /saveUsersDisconnect.do?userId=10001&") && l.EndsWith("&type=1&serverId=1"));
         RunUntil(() => UnityPlayer.LastScreen.Contains("<LIUJU_FRONT>") || UnityPlayer.LastScreen.Contains("<AccountHP"));
         server.Stop();
         Assert.Contains("[server] the player rejoins the table", log);
