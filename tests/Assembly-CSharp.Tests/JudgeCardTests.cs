@@ -122,6 +122,20 @@ public class JudgeCardTests
         Assert.Equal(16, dragons.cFanResult[(int)MJACHIEVEFLAG_BIT_OFFSET.SAN_AN_KE]);
         Assert.Equal(32, dragons.cFanResult[(int)MJACHIEVEFLAG_BIT_OFFSET.HUN_YAO_JIU]);
         Assert.Equal(0, dragons.cFanResult[(int)MJACHIEVEFLAG_BIT_OFFSET.PENG_PENG_HE]);
+
+        // knitted straight 12 with a claimed dragon pung 2 is not all claimed, and waits on the pair 1
+        OtherSpecialReq knitted = WinOn("147p258s369m7z", "7z", Melds("6z"));
+        Assert.Equal(0, knitted.cFanResult[(int)MJACHIEVEFLAG_BIT_OFFSET.QUAN_QIU_REN]);
+        Assert.Equal(15, Total(knitted.cFanResult));
+        // a knitted straight's pair wait counts (the winning tile outside the straight)
+        Assert.Equal(16, Total(WinOn("147p258s369m111z2z", "2z").cFanResult));
+
+        // the fourth chow pairs into the fan that stands: pure double chow 1, not the cancelled
+        // terminal chows or mixed double chow
+        OtherSpecialReq dragonAndDouble = WinOn("123456789789p1s", "1s");
+        Assert.Equal(1, dragonAndDouble.cFanResult[(int)MJACHIEVEFLAG_BIT_OFFSET.YI_BAN_GAO]);
+        Assert.Equal(23, Total(dragonAndDouble.cFanResult));
+        Assert.Equal(14, Total(WinOn("123p123123s123m5p", "5p").cFanResult));
     }
 
     [Fact]

@@ -541,23 +541,25 @@ namespace JudgeSpace
                     consider(fans);
                 }
             }
-            _knittedStraights(c, melds.Count, (pair, sets) =>
+            // each place the winning tile may take: the pair (-1), a concealed set, or the knitted
+            // straight (-2), which holds what the pair and the sets leave of it
+            Action<int, List<Meld>, bool> read = (pair, sets, knitted) =>
             {
+                int concealedSets = sets.Count, inStraight = full[ctx.winTile] - (pair == ctx.winTile ? 2 : 0);
                 sets.AddRange(melds);
-                consider(_setFans(full, pair, sets, -2, ctx, true));
-            });
-            _decompose(c, (pair, sets) =>
-            {
-                int concealedSets = sets.Count;
-                sets.AddRange(melds);
-                if (pair == ctx.winTile) consider(_setFans(full, pair, sets, -1, ctx, false));
+                if (pair == ctx.winTile) consider(_setFans(full, pair, sets, -1, ctx, knitted));
                 for (int k = 0; k < concealedSets; k++)
                 {
                     Meld m = sets[k];
                     bool holds = m.kind == CHOW ? ctx.winTile >= m.tile && ctx.winTile <= m.tile + 2 : ctx.winTile == m.tile;
-                    if (holds) consider(_setFans(full, pair, sets, k, ctx, false));
+                    if (!holds) continue;
+                    consider(_setFans(full, pair, sets, k, ctx, knitted));
+                    inStraight -= m.kind == CHOW ? 1 : 3;
                 }
-            });
+                if (knitted && inStraight > 0) consider(_setFans(full, pair, sets, -2, ctx, true));
+            };
+            _knittedStraights(c, melds.Count, (pair, sets) => read(pair, sets, true));
+            _decompose(c, (pair, sets) => read(pair, sets, false));
             return best;
         }
 
@@ -730,7 +732,7 @@ namespace JudgeSpace
                 if (nine) _add(fans, F.JIU_LIAN_BAO_DENG, 1);
             }
 
-            _winFans(fans, ctx, concealedHand, sets.TrueForAll(m => !m.concealed));
+            _winFans(fans, ctx, concealedHand, !knitted && sets.TrueForAll(m => !m.concealed));
             if (ctx.waitCount == 1 && winPos != -2)
             {
                 if (winPos == -1) _add(fans, F.DAN_DIAO_JIANG, 1);
@@ -838,12 +840,19 @@ namespace JudgeSpace
             if (best != 0)
             {
                 _add(fans, best, 1);
-                // the fourth chow may still pair with one of the three
+                // the fourth chow may still pair with one of the three, in a fan the three do not cancel
+                F[] cancelled;
+                EXCLUDES.TryGetValue(best, out cancelled);
                 for (int i = 0; i < chows.Count; i++)
                 {
                     if (bestUsed.Contains(i)) continue;
                     foreach (int u in bestUsed)
-                        if (_chowPair(fans, chows[i], chows[u])) return;
+                    {
+                        F fan = _chowPair(chows[i], chows[u]);
+                        if (fan == 0 || (cancelled != null && Array.IndexOf(cancelled, fan) >= 0)) continue;
+                        _add(fans, fan, 1);
+                        return;
+                    }
                 }
                 return;
             }
@@ -853,19 +862,22 @@ namespace JudgeSpace
                 for (int j = i + 1; j < chows.Count && !paired[i]; j++)
                 {
                     if (paired[j]) continue;
-                    if (_chowPair(fans, chows[i], chows[j])) paired[i] = paired[j] = true;
+                    F fan = _chowPair(chows[i], chows[j]);
+                    if (fan == 0) continue;
+                    _add(fans, fan, 1);
+                    paired[i] = paired[j] = true;
                 }
         }
 
-        static bool _chowPair(int[] fans, int a, int b)
+        // The fan of two chows together, or 0.
+        static F _chowPair(int a, int b)
         {
             bool sameSuit = a / 9 == b / 9;
-            if (a == b) _add(fans, F.YI_BAN_GAO, 1);
-            else if (!sameSuit && a % 9 == b % 9) _add(fans, F.XI_XIANG_FENG, 1);
-            else if (sameSuit && Math.Abs(a - b) == 3) _add(fans, F.LIAN_LIU, 1);
-            else if (sameSuit && Math.Abs(a - b) == 6) _add(fans, F.LAO_SAO_FU, 1);
-            else return false;
-            return true;
+            if (a == b) return F.YI_BAN_GAO;
+            if (!sameSuit && a % 9 == b % 9) return F.XI_XIANG_FENG;
+            if (sameSuit && Math.Abs(a - b) == 3) return F.LIAN_LIU;
+            if (sameSuit && Math.Abs(a - b) == 6) return F.LAO_SAO_FU;
+            return 0;
         }
         #endregion
     }
