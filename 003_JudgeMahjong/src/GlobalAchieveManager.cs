@@ -301,6 +301,6 @@ public class GlobalAchieveManager : AchieveManagerBase
         // Stops counting once achievement 23 is finished. Each call adds exactly 1.
         if (IsAchieveFinished(23))
             return;
-        IncreaseAchieveFlagsCount(23, 13, 1);
+        IncreaseAchieveFlagsCount(25, 13, 1);
     }
 }

@@ -85,4 +85,66 @@ public class GameTests
         net.Disconnect();
         server.Stop();
     }
+
+    [Fact]
+    public void AchievementsAreAwardedByTheirCountersAndNamedFromTheirConfigs()
+    {
+        Game.Boot();
+        MJAchieveManager mj = (MJAchieveManager)AchieveManagerBase.CreateAchieveManagerByID(10);
+        mj.FillAchieveItem();
+        mj.InitAchieveInfo(0, 0, 0, 0, 0);
+        mj.InitAchieveFlags(new uint[AchieveManagerBase.FLAGS_COUNT]);
+        mj.AddHuPaiCount(9);
+        Assert.Empty(mj.GetNewAchieveInfo());
+        mj.AddHuPaiCount(1);
+        Assert.Equal(new[] { 61 }, mj.GetNewAchieveInfo());
+        mj.FlushNewAchieve();
+        Assert.True(mj.IsAchieveFinished(61));
+        AchieveItem item = mj.GetAchieveItemById(61);
+        UnityPlayer.Run(100, () => item.achieveName.Length > 0 && item.listDependent[0].GetNameInAchieve(61).Length > 0);
+        Assert.Equal("胡牌新手", item.achieveName);
+        Assert.Equal("累计胡牌 10 次", item.listDependent[0].GetNameInAchieve(61));
+
+        // the game centre's own: a game played, a win, 100 元宝 gained
+        GlobalAchieveManager global = (GlobalAchieveManager)AchieveManagerBase.CreateAchieveManagerByID(0);
+        global.FillAchieveItem();
+        global.InitAchieveInfo(0, 0, 0, 0, 0);
+        global.InitAchieveFlags(new uint[AchieveManagerBase.FLAGS_COUNT]);
+        global.BeginNewGame();
+        global.AddWinTimes();
+        global.AddGainYuanbaoCount(100);
+        Assert.Equal(new[] { 0, 8, 19 }, global.GetNewAchieveInfo());
+        item = global.GetAchieveItemById(19);
+        UnityPlayer.Run(100, () => item.achieveName.Length > 0 && item.listDependent[0].GetNameInAchieve(19).Length > 0);
+        Assert.Equal("初战告捷", item.achieveName);
+        Assert.Equal("赢得比赛 1 场", item.listDependent[0].GetNameInAchieve(19));
+    }
+
+    [Fact]
+    public void TheLobbyAudienceGetsAnAnimatedPlaneOnEachSeat()
+    {
+        Game.Boot();
+        GameObject all = new GameObject("audience_all");
+        for (int i = 0; i < 2; i++)
+        {
+            GameObject seat = new GameObject("seat" + i);
+            seat.AddComponent<MeshRenderer>();
+            seat.transform.parent = all.transform;
+        }
+        AudienceManager audience = new AudienceManager();
+        audience.LoadConfig();
+        UnityPlayer.Run(200, () => audience.m_bConfigLoaded || audience.HasError());
+        audience.LoadAudAnimInfos();
+        UnityPlayer.Run(200, () => audience.m_bAnimLoaded);
+        audience.SetAudTextures();
+        UnityPlayer.Run(20);
+        Assert.False(audience.HasError());
+        foreach (string seat in new[] { "Audience_1", "Audience_2" })
+        {
+            PlaneAnim anim = GameObject.Find(seat).GetComponent<PlaneAnim>();
+            Assert.Equal(8, anim.frames);
+            Assert.NotNull(anim.texture);
+            Assert.Equal(new Vector2(0.25f, 0.5f), anim.renderer.material.mainTextureScale);
+        }
+    }
 }
