@@ -351,7 +351,7 @@ public class GameServer
             resume = () => Draw((m_iDiscarder + 1) % 4);
         }
         // the table goes on once the player has had the time to set it up again
-        if (resume != null) After(2000, resume);
+        if (resume != null) After(3000, resume);
     }
     #endregion
 
