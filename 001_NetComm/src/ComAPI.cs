@@ -12,8 +12,13 @@ public class ComAPI
     /// second parameter: Argument
     /// </summary>
     /// 
-    [DllImport("Kernel32.dll")]
-    public static extern string GetCommandLineA();
+    public static string GetCommandLineA()
+    {
+        return Marshal.PtrToStringAnsi(GetCommandLineAPtr());
+    }
+
+    [DllImport("Kernel32.dll", EntryPoint = "GetCommandLineA")]
+    private static extern System.IntPtr GetCommandLineAPtr();
     /// <summary>
     /// PostMessage API for PC
     /// </summary>
