@@ -339,7 +339,7 @@ public class SoundController : MonoBehaviour
 		if(Time.time - m_fLastCheckTime < 0.2f) return;
 		m_fLastCheckTime = Time.time;
 
-		if(m_bIsMusicPlaying && !m_bPaused && !g_cMusicAudio.isPlaying) {
+		if((m_bIsMusicPlaying || m_queueMusic.Count != 0) && !m_bPaused && !g_cMusicAudio.isPlaying) {
 			// Finished current music fires its callback and clears m_curMusic; the next queued
 			// item starts on a later poll.
 			if(m_curMusic == null || (m_curMusic.loopCount != -1 && m_curMusic.currentCount >= m_curMusic.loopCount)) {
