@@ -266,8 +266,13 @@ public class UrlData
     }
 
     public bool CallBackFunc(IResource res, Parameter param) {
-        _Parse(System.Text.Encoding.UTF8.GetString(res.bytes));
-        // isReady is set only after parsing returns without throwing.
+        try {
+            _Parse(System.Text.Encoding.UTF8.GetString(res.bytes));
+        }
+        catch (Exception) {
+            isError = true;
+        }
+        // isReady is set after parsing, and a parse that throws is reported as an error.
         isReady = true;
         return true;
     }
