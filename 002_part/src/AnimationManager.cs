@@ -112,11 +112,11 @@ public class AnimationManager : MonoBehaviour
 		int columns, int rows, float interval,
 		GUIAnimation.AnimationFinishedCallback callback)
 	{
-		// guiSkin is dereferenced directly, so a null skin throws here despite the parameter note.
-		GUIStyle t_Style = guiSkin.GetStyle(t_style);
+		// The style is looked up only when a skin is given; a null skin is allowed by the parameter note.
+		GUIStyle t_Style = guiSkin != null ? guiSkin.GetStyle(t_style) : null;
 
 		// 图片为空,则立即结束
-		if (t_Style == null || t_Style.normal.background == null)
+		if (guiSkin != null && (t_Style == null || t_Style.normal.background == null))
 			return;
 
 		// 动画创建并初始化
