@@ -18,6 +18,7 @@ public class Character2
 	private int			m_iHeadIndex;
 	
 	private Texture m_pTexture;			// textrue
+	private int		m_iLoadSerial;		// bumped whenever the selection changes
 	
 	public Character2()
 	{
@@ -42,6 +43,7 @@ public class Character2
 
 		m_eHeadType = _type;
 		m_iHeadIndex = _index;
+		m_iLoadSerial++;
 
 		// Only indices 0..7 load. Out of range or TYPE_NULL leaves the portrait empty, since the
 		// old texture was already destroyed above. Body uses "<n>.png" and other types use
@@ -54,7 +56,16 @@ public class Character2
 			else
 				path += ("l" + m_iHeadIndex);
 			path += (".png");
-			ResourceManager.Instance().LoadLobbyAssets(path, null, OnTextureLoaded);
+			int serial = m_iLoadSerial;
+			ResourceManager.Instance().LoadLobbyAssets(path, null, (res, param) =>
+			{
+				if (serial == m_iLoadSerial)
+					return OnTextureLoaded(res, param);
+				res.m_bCached = false;
+				if (!res.m_bIsError && res.texture != null)
+					Object.Destroy(res.texture);
+				return true;
+			});
 		}
 	}
 	
@@ -68,7 +79,7 @@ public class Character2
 			return true;
 		}
 		
-		// Loads are not cancelled, so a late callback for an older selection still replaces the
+		// Callbacks for older selections are dropped before reaching here, so this replaces the
 		// current texture.
 		if (m_pTexture != null)
 		{
@@ -157,6 +168,7 @@ public class Character2
 		m_pTexture = null;
 		m_eHeadType = HEAD_TYPE.TYPE_NULL;
 		m_iHeadIndex = -1;
+		m_iLoadSerial++;
 	}
 
 	public Texture GetTexture()
