@@ -98,7 +98,7 @@ public class HandJewelry
             xmlDocument.LoadXml(content);
 
             XmlNode root = xmlDocument.SelectSingleNode("root");
-            foreach (XmlElement node in root.ChildNodes)
+            foreach (XmlElement node in root.SelectNodes("*"))
             {
                 HandJewelryDesc desc = new HandJewelryDesc();
                 string attrTmp;
