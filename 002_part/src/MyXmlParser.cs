@@ -11,12 +11,16 @@ public class MyXmlParser {
 	{		
 		// vl.GetType() needs a non-null vl, so reference-type targets must be initialised. The
 		// type must expose a static TryParse(string, out T), or info is null and Invoke throws.
+		if( typeof(T) == typeof(string) ){
+			vl = (T)(object)str;
+			return true;
+		}
 		Type t = vl.GetType();		
 		Type[] paramTypes = new Type[2] {typeof(string), typeof(T).MakeByRefType()};
 		System.Reflection.MethodInfo info = t.GetMethod("TryParse", paramTypes);
-		// The second slot receives TryParse's out value through reflection; the initial 0 is only
-		// a placeholder that gets overwritten.
-		object[] paramHolder = new object[2]{str, 0};
+		// The second slot receives TryParse's out value through reflection; the initial vl is only
+		// a placeholder of the right type that gets overwritten.
+		object[] paramHolder = new object[2]{str, vl};
 		
 		if( (bool)info.Invoke(vl, paramHolder) ){
 			vl = (T)paramHolder[1];
