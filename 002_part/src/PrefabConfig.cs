@@ -77,9 +77,11 @@ public class PrefabConfig : ScriptableObject {
     {
 		for (int i = 0; i < m_info.Count; ++i)
         {
-			// Backslashes are turned into slashes only after the top two levels are cut at '/', so
-			// a backslash path does not split there.
-			m_info[i].file = ResourceManager.AssetGameBundleURL +  AssetPathToBundlePathWithoutTopLevel(m_info[i].file).Replace("\\","/");
+			// Backslashes are turned into slashes before the top two levels are cut at '/'; an
+			// entry that yields no bundle path is left as it is.
+			string bundlePath = AssetPathToBundlePathWithoutTopLevel(m_info[i].file.Replace("\\","/"));
+			if (bundlePath != null)
+				m_info[i].file = ResourceManager.AssetGameBundleURL + bundlePath;
         }
 
     }
