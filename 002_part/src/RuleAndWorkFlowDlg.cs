@@ -377,7 +377,7 @@ public class RuleAndWorkFlowDlg : MonoBehaviour
         
         // Page styles are named prefix + zero-based page, e.g. prefix "r" on page 2 looks up style
         // "r2". A style without a background texture would fail on the width read below.
-        GUIStyle workStyle = GUI.skin.GetStyle(m_curRule.workflowPrefix + m_iCurPage);
+        GUIStyle workStyle = GUI.skin.FindStyle(m_curRule.workflowPrefix + m_iCurPage);
         if (workStyle == null)
             return;
 
@@ -392,7 +392,7 @@ public class RuleAndWorkFlowDlg : MonoBehaviour
 	{
 		if (m_curRule == null) return;
         
-        GUIStyle ruleStyle = GUI.skin.GetStyle(m_curRule.rulePrefix + m_iCurPage);
+        GUIStyle ruleStyle = GUI.skin.FindStyle(m_curRule.rulePrefix + m_iCurPage);
         if (ruleStyle == null)
             return;
 
@@ -429,6 +429,7 @@ public class RuleAndWorkFlowDlg : MonoBehaviour
 		}
 		else
 		{
+			m_pCurRuleSkin = m_dicRuleSkin[configID];
 			_unlock();
 		}
 		
@@ -461,6 +462,7 @@ public class RuleAndWorkFlowDlg : MonoBehaviour
 		}
 		else
 		{
+			m_pCurWorkflowSkin = m_dicWorkflowSkin[configID];
 			_unlock();
 		}
 		
