@@ -265,8 +265,9 @@ public abstract class SignupManagerBase : MonoBehaviour
         m_signupClient.Disconnect();
 
         //重新指向第一个.
+        // A rejoin has set the server to ask by id; with none set, the list is walked from its first.
         m_iSignupServerIndex = -1;
-        ConnectToSignupServer(false);
+        ConnectToSignupServer(AppInfo.iSignupServerID == 0);
     }
 
     //报名断线重练.
