@@ -1,6 +1,7 @@
 using UnityEngine;
 using System;
 using System.Xml;
+using System.Globalization;
 
 /// <summary>
 /// Renders one object, plus an optional effect, on its own layer through an off-screen camera into
@@ -60,66 +61,66 @@ public class UnityRTT {
 					{
 						if( item.Name == "position" )
 						{
-							cameraPos.x = float.Parse(item.GetAttribute("x"));
-							cameraPos.y = float.Parse(item.GetAttribute("y"));
-							cameraPos.z = float.Parse(item.GetAttribute("z"));
+							cameraPos.x = float.Parse(item.GetAttribute("x"), CultureInfo.InvariantCulture);
+							cameraPos.y = float.Parse(item.GetAttribute("y"), CultureInfo.InvariantCulture);
+							cameraPos.z = float.Parse(item.GetAttribute("z"), CultureInfo.InvariantCulture);
 						}
 						else if( item.Name == "rotation" )
 						{
-							cameraQtn.x = float.Parse(item.GetAttribute("x"));
-                            cameraQtn.y = float.Parse(item.GetAttribute("y"));
-                            cameraQtn.z = float.Parse(item.GetAttribute("z"));
+							cameraQtn.x = float.Parse(item.GetAttribute("x"), CultureInfo.InvariantCulture);
+                            cameraQtn.y = float.Parse(item.GetAttribute("y"), CultureInfo.InvariantCulture);
+                            cameraQtn.z = float.Parse(item.GetAttribute("z"), CultureInfo.InvariantCulture);
 						}
 						else if( item.Name == "scale" )
 						{
-							cameraScale.x = float.Parse(item.GetAttribute("x"));
-							cameraScale.y = float.Parse(item.GetAttribute("y"));
-							cameraScale.z = float.Parse(item.GetAttribute("z"));
+							cameraScale.x = float.Parse(item.GetAttribute("x"), CultureInfo.InvariantCulture);
+							cameraScale.y = float.Parse(item.GetAttribute("y"), CultureInfo.InvariantCulture);
+							cameraScale.z = float.Parse(item.GetAttribute("z"), CultureInfo.InvariantCulture);
 						}
 						else if( item.Name == "fov" )
 						{
-							cameraFov = float.Parse(item.GetAttribute("v"));
+							cameraFov = float.Parse(item.GetAttribute("v"), CultureInfo.InvariantCulture);
 						}
 						else if( item.Name == "bgColor" )
 						{
 							// Colour channels are given in 0-255 and stored as 0-1, e.g. 128
 							// becomes about 0.502.
-							cameraBgColor.r = float.Parse(item.GetAttribute("r")) / 255.0f;
-							cameraBgColor.g = float.Parse(item.GetAttribute("g")) / 255.0f;
-							cameraBgColor.b = float.Parse(item.GetAttribute("b")) / 255.0f;
-							cameraBgColor.a = float.Parse(item.GetAttribute("a")) / 255.0f;
+							cameraBgColor.r = float.Parse(item.GetAttribute("r"), CultureInfo.InvariantCulture) / 255.0f;
+							cameraBgColor.g = float.Parse(item.GetAttribute("g"), CultureInfo.InvariantCulture) / 255.0f;
+							cameraBgColor.b = float.Parse(item.GetAttribute("b"), CultureInfo.InvariantCulture) / 255.0f;
+							cameraBgColor.a = float.Parse(item.GetAttribute("a"), CultureInfo.InvariantCulture) / 255.0f;
 						}
 						else if( item.Name == "lightColor" )
 						{
-							cameraLightColor.r = float.Parse(item.GetAttribute("r")) / 255.0f;
-							cameraLightColor.g = float.Parse(item.GetAttribute("g")) / 255.0f;
-							cameraLightColor.b = float.Parse(item.GetAttribute("b")) / 255.0f;
-							cameraLightColor.a = float.Parse(item.GetAttribute("a")) / 255.0f;
+							cameraLightColor.r = float.Parse(item.GetAttribute("r"), CultureInfo.InvariantCulture) / 255.0f;
+							cameraLightColor.g = float.Parse(item.GetAttribute("g"), CultureInfo.InvariantCulture) / 255.0f;
+							cameraLightColor.b = float.Parse(item.GetAttribute("b"), CultureInfo.InvariantCulture) / 255.0f;
+							cameraLightColor.a = float.Parse(item.GetAttribute("a"), CultureInfo.InvariantCulture) / 255.0f;
 						}
 						else if( item.Name == "lightIntensity" )
 						{
-							cameraLightIntensity = float.Parse(item.GetAttribute("v"));
+							cameraLightIntensity = float.Parse(item.GetAttribute("v"), CultureInfo.InvariantCulture);
 						}
 					}
 					else if( child.Name == "object" )
 					{
 						if( item.Name == "position" )
 						{
-							objectPos.x = float.Parse(item.GetAttribute("x"));
-							objectPos.y = float.Parse(item.GetAttribute("y"));
-							objectPos.z = float.Parse(item.GetAttribute("z"));
+							objectPos.x = float.Parse(item.GetAttribute("x"), CultureInfo.InvariantCulture);
+							objectPos.y = float.Parse(item.GetAttribute("y"), CultureInfo.InvariantCulture);
+							objectPos.z = float.Parse(item.GetAttribute("z"), CultureInfo.InvariantCulture);
 						}
 						else if( item.Name == "rotation" )
 						{
-							objectQtn.x = float.Parse(item.GetAttribute("x"));
-                            objectQtn.y = float.Parse(item.GetAttribute("y"));
-                            objectQtn.z = float.Parse(item.GetAttribute("z"));
+							objectQtn.x = float.Parse(item.GetAttribute("x"), CultureInfo.InvariantCulture);
+                            objectQtn.y = float.Parse(item.GetAttribute("y"), CultureInfo.InvariantCulture);
+                            objectQtn.z = float.Parse(item.GetAttribute("z"), CultureInfo.InvariantCulture);
 						}
 						else if( item.Name == "scale" )
 						{
-							objectScale.x = float.Parse(item.GetAttribute("x"));
-							objectScale.y = float.Parse(item.GetAttribute("y"));
-							objectScale.z = float.Parse(item.GetAttribute("z"));
+							objectScale.x = float.Parse(item.GetAttribute("x"), CultureInfo.InvariantCulture);
+							objectScale.y = float.Parse(item.GetAttribute("y"), CultureInfo.InvariantCulture);
+							objectScale.z = float.Parse(item.GetAttribute("z"), CultureInfo.InvariantCulture);
 						}
 					}
 			    }
@@ -219,12 +220,13 @@ public class UnityRTT {
 		if (res.m_bIsError)
 		{
 			Logger.Log(res.m_strFileName ?? "");
-			m_pRTTCamera.enabled = false;
+			if (m_pRTTCamera != null)
+				m_pRTTCamera.enabled = false;
 			return true;
 		}
 		string str = System.Text.Encoding.UTF8.GetString(res.bytes);
-		// The current object is passed in, and _init destroys the current object before
-		// reassigning it, so the same object can be both destroyed and reused.
+		// The current object is passed in; _init keeps it rather than destroying it when the
+		// same object is reassigned.
 		_init(str, m_pPersonObject, m_layMask);
 		return true;
 	}
@@ -235,7 +237,7 @@ public class UnityRTT {
 		{
             m_layMask = layerMask;
 			ParseXml(xmlFile);
-            if (null != m_pPersonObject)
+            if (null != m_pPersonObject && m_pPersonObject != o)
             {
 				GameObject.DestroyImmediate(m_pPersonObject);
             }
@@ -346,7 +348,12 @@ public class UnityRTT {
 	{
 		Stop();
 		if(m_pRTTCamera != null)
+		{
+			RenderTexture rt = m_pRTTCamera.targetTexture;
 			m_pRTTCamera.targetTexture = null;
+			if (rt != null)
+				UnityEngine.Object.Destroy(rt);
+		}
 		if (m_cmrObject != null)
 		{
 			UnityEngine.Object.Destroy(m_cmrObject);
@@ -364,7 +371,12 @@ public class UnityRTT {
 	{
 		Stop();
 		if (m_pRTTCamera != null)
+		{
+			RenderTexture rt = m_pRTTCamera.targetTexture;
 			m_pRTTCamera.targetTexture = null;
+			if (rt != null)
+				UnityEngine.Object.Destroy(rt);
+		}
 		if (m_cmrObject != null)
 		{
 			UnityEngine.Object.Destroy(m_cmrObject);
