@@ -21,8 +21,15 @@ public class UrlData
 
     public bool CallBackFunc(IResource res, Parameter param)
     {
-        // An empty reply throws in _Parse and leaves the object not ready.
-        _Parse(System.Text.Encoding.UTF8.GetString(res.bytes));
+        // An empty or missing reply is marked as an error; the object still becomes ready.
+        if (res.bytes != null && res.bytes.Length > 0)
+        {
+            _Parse(System.Text.Encoding.UTF8.GetString(res.bytes));
+        }
+        else
+        {
+            isError = true;
+        }
         isReady = true;
         return true;
     }
