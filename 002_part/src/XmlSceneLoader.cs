@@ -208,8 +208,6 @@ public class XmlSceneLoader
                     catch(Exception e)
                     {
                         Logger.Log(item.name + ": " + e.Message);
-                        m_allObject[param.stringParam].Clear();
-                        m_allObject.Remove(param.stringParam);
                     }
                 }
             }
