@@ -460,9 +460,9 @@ public class AccountDlg : MonoBehaviour
 
         if (!m_bShowWinLoseNumCount)
             return;
-        // Each 0.04 s step moves 1/30 of the original change from the pending amount into the
-        // score. For example, 6000 moves 200 per step and finishes in 30 steps. The last step is
-        // clamped to what is left.
+        // Each 0.04 s step moves 1/30 of the original change, and at least one point, from the
+        // pending amount into the score. For example, 6000 moves 200 per step and finishes in 30
+        // steps. The last step is clamped to what is left.
         if (Time.time - m_fLastAddTM > 0.04f)
         {
             m_fLastAddTM += 0.04f;
@@ -473,7 +473,7 @@ public class AccountDlg : MonoBehaviour
                 {
                     if (m_cResult[i].iPointAddedBak > 0)
                     {
-                        int iAdd = m_cResult[i].iPointAddedBak / 30;
+                        int iAdd = Math.Max(1, m_cResult[i].iPointAddedBak / 30);
                         if ((m_cResult[i].iPointAdded < iAdd && m_cResult[i].iPointAdded > 0)
                            || (m_cResult[i].iPointAdded > iAdd && m_cResult[i].iPointAdded < 0))
                         {
@@ -488,7 +488,7 @@ public class AccountDlg : MonoBehaviour
                         // For a negative change, iAdd is negative, for example -2000/30 = -66.
                         // Both the pending amount and the score move toward the final value. The
                         // leftover -20 is taken in the final clamped step.
-                        int iAdd = m_cResult[i].iPointAddedBak / 30;
+                        int iAdd = Math.Min(-1, m_cResult[i].iPointAddedBak / 30);
                         if ((-m_cResult[i].iPointAdded < iAdd && -m_cResult[i].iPointAdded > 0)
                             || (-m_cResult[i].iPointAdded > iAdd && -m_cResult[i].iPointAdded < 0))
                         {
