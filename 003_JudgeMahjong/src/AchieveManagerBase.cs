@@ -495,8 +495,8 @@ public abstract class AchieveManagerBase
         m_bInfoWrited = true;
     }
     /// <summary>
-    /// Unlike the five-argument overload this does not mark info as loaded, so AddAchieveFlags
-    /// stays disabled.
+    /// Like the five-argument overload this marks info as loaded, so AddAchieveFlags
+    /// is enabled once flags are loaded too.
     /// </summary>
     public virtual void InitAchieveInfo(UInt32[] infos)
     {
@@ -504,6 +504,7 @@ public abstract class AchieveManagerBase
         {
             m_iNewAchieveInfo[i] = m_iAchieveInfo[i] = infos[i];
         }
+        m_bInfoWrited = true;
     }
 
     /// <summary>
