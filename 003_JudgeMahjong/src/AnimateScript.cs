@@ -38,6 +38,7 @@ public class AnimateScript : MonoBehaviour
     [HideInInspector]
     public GameObject m_mjInNew;
     private bool m_bWillTing;
+    private GameObject m_pendingFlower;
     private float m_fOriginAlpha;
     private SkinnedMeshRenderer m_sknMeshHand;
     private ParamItem m_cCameraMoveCallBack = new ParamItem();
@@ -1995,6 +1996,7 @@ public class AnimateScript : MonoBehaviour
         // played, or there was none, the hand is tidied.
         if (m_objToAttached != m_mjInNew && m_mjInNew != null)
         {
+            m_pendingFlower = _isFlowerCard(m_objToAttached) ? m_objToAttached : null;
             InsertCard();
         }
         else
@@ -2048,6 +2050,8 @@ public class AnimateScript : MonoBehaviour
         animation.Stop();
         GameObject go = m_objToAttached;
         m_objToAttached = null;
+        GameObject playedFlower = m_pendingFlower;
+        m_pendingFlower = null;
 
         if (m_eHandStatus == HAND_STATUS.ST_GANG)
         {
@@ -2060,6 +2064,10 @@ public class AnimateScript : MonoBehaviour
             if (_isFlowerCard(go))
             {
                 m_mainLogic.OnHandOutCard(go);
+            }
+            else if (playedFlower != null)
+            {
+                m_mainLogic.OnHandOutCard(playedFlower);
             }
 
         }
@@ -2709,8 +2717,8 @@ public class AnimateScript : MonoBehaviour
         {
             ((GameObject)m_abortList[i]).GetComponent<MJValue>().SetUnifiedPosAndAngle(TableCoord.GetAbortCardPos(m_iPlayerIndex, i), TableCoord.GetAbortCardRotate(m_iPlayerIndex));
         }
-        // Every set is laid out face up here, including hidden kongs, since each card uses
-        // GetExplicitCardRot.
+        // Exposed sets are laid out face up. A hidden kong is laid out as in RlAddSpecialResult:
+        // cards 1–3 face down in slots 0–2, card 0 in slot 3, face up only for seat 1.
         for (int i = 0; i < m_actionList.Count; i++)
         {
             ActionInfo info = (ActionInfo)m_actionList[i];
@@ -2723,7 +2731,18 @@ public class AnimateScript : MonoBehaviour
             {
                 if (info.cards[k] != null)
                 {
-                    info.cards[k].GetComponent<MJValue>().SetUnifiedPosAndAngle(TableCoord.GetActionCardPos(m_iPlayerIndex, i, k), TableCoord.GetExplicitCardRot(m_iPlayerIndex));
+                    if (info.at == ActionInfo.ACTION_TYPE.TYPE_HID_GANG)
+                    {
+                        int slot = (k == 0) ? 3 : k - 1;
+                        if (k == 0 && m_iPlayerIndex == 1)
+                            info.cards[k].GetComponent<MJValue>().SetUnifiedPosAndAngle(TableCoord.GetActionCardPos(m_iPlayerIndex, i, slot), TableCoord.GetExplicitCardRot(m_iPlayerIndex));
+                        else
+                            info.cards[k].GetComponent<MJValue>().SetUnifiedPosAndAngle(TableCoord.GetActionCardPos(m_iPlayerIndex, i, slot), TableCoord.GetHiddenCardRot(m_iPlayerIndex));
+                    }
+                    else
+                    {
+                        info.cards[k].GetComponent<MJValue>().SetUnifiedPosAndAngle(TableCoord.GetActionCardPos(m_iPlayerIndex, i, k), TableCoord.GetExplicitCardRot(m_iPlayerIndex));
+                    }
 
                 }
             }
