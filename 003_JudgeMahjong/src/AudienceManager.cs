@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 using System.Xml;
+using System.Globalization;
 
 public class AudAnimInfo
 {
@@ -27,7 +28,7 @@ public class AudAnimInfo
 			info.width = int.Parse(element.GetAttribute("width"));
 			info.height = int.Parse(element.GetAttribute("height"));
 			info.frames = int.Parse(element.GetAttribute("frames"));
-			info.interval = float.Parse(element.GetAttribute("interval"));
+			info.interval = float.Parse(element.GetAttribute("interval"), CultureInfo.InvariantCulture);
 		}
 		catch(System.Exception e)
 		{
@@ -92,9 +93,11 @@ public class AudienceManager
 		foreach(XmlNode node in set.ChildNodes)
 		{
 			AudAnimInfo info = AudAnimInfo.ParseNode(node);
-			// Failed parses are still added as null, so the count stays equal to _totalAnim.
-			audAnimInfos.Add(info);
+			// Failed parses are skipped, and _totalAnim counts only the entries kept.
+			if(info != null)
+				audAnimInfos.Add(info);
 		}
+		_totalAnim = audAnimInfos.Count;
 		m_bConfigLoaded = true;
 		if(_totalAnim == 0)
 		{
