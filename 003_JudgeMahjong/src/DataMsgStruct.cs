@@ -85,6 +85,7 @@ public class TableItem
     /// </summary>
     public void Clear() {
         iTableCard = -1;
+        iSpecialPlayer = -1;
         iMainPlayer = -1;
         iFirstMainPlayer = -1;
         cFirstMoIndex = -1;
