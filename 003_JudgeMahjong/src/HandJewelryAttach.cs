@@ -36,13 +36,13 @@ public class HandJewelryAttach : MonoBehaviour
             }
         }
 
-        // Finding a renderer named SKINMESH_NAME[0][0] switches the character to the female name
-        // set. Since that name is shared by both rows, any body carrying it uses row 1.
+        // Finding a renderer named after a female-only entry of SKINMESH_NAME[1] switches the
+        // character to the female name set. Index 0 is shared by both rows and does not decide it.
         SkinnedMeshRenderer[] smr = transform.GetComponentsInChildren<SkinnedMeshRenderer>();
 
         foreach (SkinnedMeshRenderer d in smr)
         {
-            if (d.name == SKINMESH_NAME[0][0])
+            if (System.Array.IndexOf(SKINMESH_NAME[1], d.name) > 0)
             {
                 m_bIsBoy = false;
             }
@@ -458,6 +458,8 @@ public class HandJewelryAttach : MonoBehaviour
     {
         if (true == res.m_bIsError)
         {
+            if (HAND_PART_ID[param.intParam1] == param.intParam2)
+                HAND_PART_ID[param.intParam1] = 0;
             if (m_dicAllCallBack.ContainsKey(param.intParam2))
             {
                 ONJEWELRY_LOADED cb = m_dicAllCallBack[param.intParam2];
@@ -470,6 +472,12 @@ public class HandJewelryAttach : MonoBehaviour
         //如果装备路径发生了变化
         if (HAND_PART_ID[param.intParam1] != param.intParam2)
         {
+            if (m_dicAllCallBack.ContainsKey(param.intParam2))
+            {
+                ONJEWELRY_LOADED cb = m_dicAllCallBack[param.intParam2];
+                m_dicAllCallBack.Remove(param.intParam2);
+                if (cb != null) cb(this, 0);
+            }
             res.m_bCached = false;
             return true;
         }
