@@ -393,10 +393,10 @@ namespace JudgeMahjong
                 for (i = 0; i < listTemp.Count - 1; ++i)
                 {
                     int col = listTemp[i] / 9;
-                    if (col < 3)
+                    if (col < 3 && col == listTemp[i + 1] / 9)
                     {
-                        // This compares only the suit of the lower tile, so a pair across a suit
-                        // boundary, such as 8 and 9, can be counted here.
+                        // Both tiles must share a suit, so a pair across a suit boundary, such
+                        // as 8 and 9, is not counted here.
                         if (listTemp[i] == listTemp[i + 1] - 1 || listTemp[i] == listTemp[i + 1] - 2)
                         {
                             listTemp.RemoveAt(i + 1);
@@ -413,7 +413,7 @@ namespace JudgeMahjong
                     {
                         int col = listTemp[i] / 9;
 
-                        if (col < 3)
+                        if (col < 3 && col == listTemp[i + 1] / 9)
                         {
                             if (listTemp[i] + 1 == listTemp[i + 1] || listTemp[i] + 2 == listTemp[i + 1])
                             {
