@@ -232,13 +232,13 @@ public class LittleGameLogic : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Only reels after m_iIndex are scanned. In RUNNING the next running reel is left alone; in
+	/// All reels are scanned. In RUNNING the first running reel is left alone; in
 	/// STOPPING it is stopped, which re-enters this method for that index.
 	/// </summary>
 	public void NotifyStop(int m_iIndex)
 	{
-		int i = m_iIndex + 1;
-		for(i=m_iIndex+1; i<3; ++i)
+		int i = 0;
+		for(i=0; i<3; ++i)
 		{
 			if (m_cWindows[i].IsRunning())
 			{
@@ -249,7 +249,7 @@ public class LittleGameLogic : MonoBehaviour {
 				break;
 			}
 		}
-		// The loop ran out without a break, so no later reel is still running.
+		// The loop ran out without a break, so no reel is still running.
 		if (i==3)
 		{
 			OnGameEnd();
