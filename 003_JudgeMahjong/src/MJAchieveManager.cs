@@ -50,13 +50,15 @@ public class MJAchieveManager : AchieveManagerBase
     static Dictionary<int, Dictionary<int, string>> m_dicFlagsName = null;
 
     /// <summary>
-    /// Each new instance replaces the static name and bit-count dictionaries, but the static load
-    /// flags stay set, so names loaded earlier are not reloaded into the fresh dictionary.
+    /// The static name and bit-count dictionaries are created by the first instance and shared by
+    /// later ones, in step with the static load flags.
     /// </summary>
     public MJAchieveManager()
     {
-        m_dicFlagsName = new Dictionary<int, Dictionary<int, string>>();
-        m_dicFlagsBitCount = new Dictionary<int, int>();
+        if (m_dicFlagsName == null)
+            m_dicFlagsName = new Dictionary<int, Dictionary<int, string>>();
+        if (m_dicFlagsBitCount == null)
+            m_dicFlagsBitCount = new Dictionary<int, int>();
 
         // Must run after the bit-count dictionary is created, because the item table fills it the
         // first time it is built.
