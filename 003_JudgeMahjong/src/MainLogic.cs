@@ -1108,10 +1108,10 @@ public class MainLogic : CompeteLogic
             tingCheck.IfTing = 1;
             m_tingList.Clear();
             // The winning tiles for candidate i are stored in a row of ADD_CARD_COUNT (13) slots
-            // at i*13; a zero ends the row. For candidate 2 the row starts at 26.
+            // at i*13; a zero or -1 ends the row. For candidate 2 the row starts at 26.
             for (int j = 0; j < ADD_CARD_COUNT; j++)
             {
-                if (m_curJudgeCardResult.iTingHuCardNum[i * ADD_CARD_COUNT + j] != 0)
+                if (m_curJudgeCardResult.iTingHuCardNum[i * ADD_CARD_COUNT + j] > 0)
                 {
                     tingCheck.cTingCards[j] = (sbyte)(m_curJudgeCardResult.iTingHuCardNum[i * ADD_CARD_COUNT + j]);
                     m_tingList.Add((int) tingCheck.cTingCards[j]);
@@ -1625,9 +1625,9 @@ public class MainLogic : CompeteLogic
         m_curSpecialResult.lastCard.bOther = 0x00;
         m_curSpecialResult.lastCard.bQiangGang = 0x00;
         // The tile byte holds the suit in the high four bits and the rank in the low four, e.g.
-        // 0x25 is suit 2, rank 5. The second assignment overwrites iType with the rank.
+        // 0x25 is suit 2, rank 5. iType takes the suit and iValue the rank.
         m_curSpecialResult.lastCard.iType = ((val & 0xF0) >> 4);
-        m_curSpecialResult.lastCard.iType = (val & 0x0F);
+        m_curSpecialResult.lastCard.iValue = (val & 0x0F);
     }
     
 	/// <summary>
