@@ -95,7 +95,7 @@ public class Marqueue
 
 		if(m_cStyle != null)
 		{
-			GUI.DrawTexture(m_rcWindow , m_cStyle.normal.background) ;
+			GUI.DrawTexture(new Rect(0 , 0 , m_rcWindow.width , m_rcWindow.height) , m_cStyle.normal.background) ;
 		}
 		GUI.Label(m_rcCurrent , m_strText) ;
 		GUI.EndGroup();
