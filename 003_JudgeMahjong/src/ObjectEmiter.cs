@@ -162,6 +162,7 @@ public class ObjectEmiter : MonoBehaviour {
 		}
 		// The emitter returns to Ready only here, so Emit does nothing after a shower until Clear
 		// is called.
-		_state = State.Ready;
+		if (obj != null)
+			_state = State.Ready;
 	}
 }
