@@ -424,7 +424,7 @@ public class PackDlg : MJGuanCommonDlg {
             int key;
             if (Int32.TryParse(tooltip, out key))
             {
-                if (m_toolsInPackDic.ContainsKey(key))
+                if (m_toolsInPackDic.ContainsKey(key) && m_toolsInPackDic[key].Item != null)
                 {
                     BasketItem item = m_toolsInPackDic[key];
                     if (item.ID == 0x00400000)
@@ -432,8 +432,8 @@ public class PackDlg : MJGuanCommonDlg {
                         // Tips follow the mouse; Input.mousePosition has y measured from the
                         // bottom, so it is flipped into GUI coordinates.
                         GUI.BeginGroup(StandardUtil.MakeRect(Input.mousePosition.x + 15, Screen.height - Input.mousePosition.y + 15, 270, 85), "", "PACK_TIPS_BACK2");
-                        // item.Item is null for items that were not in the catalogue, so reading
-                        // name or describe there throws.
+                        // item.Item is null for items that were not in the catalogue; those items
+                        // show no tip.
                         FontRender.DrawText(StandardUtil.MakeRect(69, 6, 133, 19), item.Item.name, m_fontPackTips);
                         Vector2 size = FontRender.CalcSize(m_iOldYBCount + "枚", m_fontPackTips);
                         FontRender.DrawText(StandardUtil.MakeRect(69, 23, size.x, size.y), m_iOldYBCount + "枚", m_fontPackTips);
