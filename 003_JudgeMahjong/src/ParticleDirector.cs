@@ -57,6 +57,7 @@ public class ParticleDirector : MonoBehaviour {
         for (int i = 0; i < parts.Length; ++i)
         {
             
+            if (parts[i] == null) continue;
             parts[i].SetActive(false);
             var particle = parts[i].GetComponent<ParticleEmitter>();
             if (particle != null)
