@@ -51,8 +51,8 @@ public class PlayerInfoDlg
     public void Update()
     {
         // Indexes 0 to 3 pick a screen edge from the position tables built in OnStart. Index 4
-        // passes this check but would overrun those four-entry tables once a position is
-        // interpolated.
+        // passes this check but has no entry in those four-entry tables, so no position is
+        // interpolated for it.
         if (m_iPlayerIndex < 0 || m_iPlayerIndex > 4)
         {
             return;
@@ -331,6 +331,11 @@ public class PlayerInfoDlg
     /// </summary>
     private void _interplotePosition()
     {
+        if (m_iPlayerIndex < 0 || m_iPlayerIndex >= m_oriPoint.Length)
+        {
+            return;
+        }
+
         if (m_iState == 2)
         {
             m_curPoint = Vector2.Lerp(m_oriPoint[m_iPlayerIndex], m_specialPoint[m_iPlayerIndex], m_fMoveProgress);
