@@ -1,6 +1,7 @@
 using UnityEngine;
 using System;
 using System.Xml;
+using System.Globalization;
 using System.Collections.Generic;
 using RRReaderWriter.Windows;
 
@@ -75,9 +76,9 @@ public class StaticObjectItem
             {
                 ele = (XmlElement)node;
 
-                x = float.Parse(ele.GetAttribute("x"));
-                y = float.Parse(ele.GetAttribute("y"));
-                z = float.Parse(ele.GetAttribute("z"));
+                x = float.Parse(ele.GetAttribute("x"), CultureInfo.InvariantCulture);
+                y = float.Parse(ele.GetAttribute("y"), CultureInfo.InvariantCulture);
+                z = float.Parse(ele.GetAttribute("z"), CultureInfo.InvariantCulture);
 
                 if (ele.Name == "position")
                 {
@@ -87,7 +88,7 @@ public class StaticObjectItem
                 {
                     // The four values are given to the Quaternion as they stand, with no
                     // normalising; w="0" with zero x, y and z gives an all-zero rotation.
-                    float w = float.Parse(ele.GetAttribute("w"));
+                    float w = float.Parse(ele.GetAttribute("w"), CultureInfo.InvariantCulture);
                     o.localRotation = new Quaternion(x, y, z, w);
                 }
                 else if (ele.Name == "scale")
