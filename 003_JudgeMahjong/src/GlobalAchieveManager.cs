@@ -22,12 +22,13 @@ public class GlobalAchieveManager : AchieveManagerBase
     private static Dictionary<int, Dictionary<int, string>> m_dicFlagsName = null; // bitIndex, <id, name>
     private static Dictionary<int, int> m_dicFlagsBitCount = null; // start-bit, bit-count
     /// <summary>
-    /// Both static dictionaries are replaced on every construction, while the static init flags are
-    /// not reset.
+    /// The static name dictionary is created by the first instance and shared by later ones, in
+    /// step with the static init flags; the bit counts are refilled from each instance's table.
     /// </summary>
     public GlobalAchieveManager()
     {
-        m_dicFlagsName = new Dictionary<int, Dictionary<int, string>>();
+        if (m_dicFlagsName == null)
+            m_dicFlagsName = new Dictionary<int, Dictionary<int, string>>();
         m_dicFlagsBitCount = new Dictionary<int, int>();
         _initAchieveItem();
 
