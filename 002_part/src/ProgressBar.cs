@@ -103,7 +103,7 @@ public class ProgressBar
 
         if (m_strHeader != "")
         {
-            GUIStyle style = GUI.skin.GetStyle(m_strHeader);
+            GUIStyle style = GUI.skin.FindStyle(m_strHeader);
             if (style != null) 
             {
                 // The header image sits just left of the fill's x and is centered vertically on

@@ -59,7 +59,7 @@ public class Marqueue
 
 	private void _infoChanged()
 	{
-		m_cStyle = GUI.skin.GetStyle(m_strStyle);
+		m_cStyle = GUI.skin.FindStyle(m_strStyle);
 		if(m_cStyle == null)
 		{
 			m_vcMax = GUI.skin.label.CalcSize(new GUIContent(m_strText)) ;
