@@ -413,7 +413,7 @@ public class SoundController : MonoBehaviour
 			// register effects
 			XmlNode effectNode = root.SelectSingleNode("effect");
 			if(effectNode != null) {
-				foreach(XmlElement el in effectNode.ChildNodes) {
+				foreach(XmlElement el in effectNode.SelectNodes("*")) {
 					Parameter par = new Parameter();
 					// Here boolParam1 true means effect, the opposite of OnSoundLoaded's flag;
 					// OnRegistSoundLoaded relies on this meaning.
@@ -437,7 +437,7 @@ public class SoundController : MonoBehaviour
 			// register backgrounds(musics)
 			XmlNode backgroundNode = root.SelectSingleNode("background");
 			if(backgroundNode != null) {
-				foreach(XmlElement el in backgroundNode.ChildNodes) {
+				foreach(XmlElement el in backgroundNode.SelectNodes("*")) {
 					Parameter par = new Parameter();
 					par.boolParam1 = false;
 					par.stringParam1 = el.GetAttribute("path");

@@ -554,7 +554,7 @@ public abstract class LevelLoader : MonoBehaviour
             XmlNode root = doc.SelectSingleNode("root");
             m_listTips.Clear();
 			
-            foreach (XmlElement node in root)
+            foreach (XmlElement node in root.SelectNodes("*"))
             {
                 m_listTips.Add(node.GetAttribute("value"));
             }

@@ -144,9 +144,7 @@ public class RuleAndWorkFlowDlg : MonoBehaviour
 			if (root == null)
 				throw new System.Exception("找不到root 结点");
 			
-			// Every child of root must be an element. A comment or text node there throws, and the
-			// whole config is then treated as failed.
-			foreach(XmlElement ruleXml in root.ChildNodes)
+			foreach(XmlElement ruleXml in root.SelectNodes("*"))
 			{
 				RuleAndWorkFlowInfo ruleItem = new RuleAndWorkFlowInfo();
 				

@@ -47,7 +47,7 @@ public class UnityRTT {
             doc.XmlResolver = null;
 		    doc.LoadXml(xml);
 		    XmlNode root = doc.SelectSingleNode("root");
-		    foreach (XmlElement child in root.ChildNodes)
+		    foreach (XmlElement child in root.SelectNodes("*"))
 		    {
 				if( child.Name == "camera" )
 				{
@@ -55,7 +55,7 @@ public class UnityRTT {
 					texHeight = Convert.ToInt32(child.GetAttribute("height"));
 					Logger.Log("rtt_tex width="+texWidth+" height="+texHeight);
 				}
-			    foreach (XmlElement item in child.ChildNodes)
+			    foreach (XmlElement item in child.SelectNodes("*"))
 			    {
 					if( child.Name == "camera" )
 					{

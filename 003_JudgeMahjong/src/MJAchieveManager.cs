@@ -185,9 +185,7 @@ public class MJAchieveManager : AchieveManagerBase
                 XmlElement r = (XmlElement)doc.SelectSingleNode("root");
                 XmlElement flags = (XmlElement)r.SelectSingleNode("mj");
 
-                // The cast to XmlElement throws on comment or text children; the catch below then
-                // drops the rest of the file.
-                foreach (XmlElement gid in flags.ChildNodes)
+                foreach (XmlElement gid in flags.SelectNodes("*"))
                 {
                     int id = int.Parse(gid.GetAttribute("id"));
                     if (!m_dicFlagsName.ContainsKey(id))
@@ -197,7 +195,7 @@ public class MJAchieveManager : AchieveManagerBase
                     if (!m_dicFlagsName[id].ContainsKey(-1))
                         m_dicFlagsName[id].Add(-1, gid.GetAttribute("name"));
 
-                    foreach (XmlElement idd in gid.ChildNodes)
+                    foreach (XmlElement idd in gid.SelectNodes("*"))
                     {
                         int iid = int.Parse(idd.GetAttribute("id"));
 

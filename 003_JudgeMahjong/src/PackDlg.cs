@@ -101,7 +101,7 @@ public class PackDlg : MJGuanCommonDlg {
             String text = System.Text.Encoding.UTF8.GetString(res.bytes);
             doc.LoadXml(text);
             XmlNode root = doc.SelectSingleNode("root");
-            foreach (XmlElement item in root.ChildNodes)
+            foreach (XmlElement item in root.SelectNodes("*"))
             {
                 MarketItem marketItem = new MarketItem();
 
