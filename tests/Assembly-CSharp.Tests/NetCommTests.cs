@@ -110,6 +110,7 @@ public class NetCommTests
         web.StartWeb();
         UrlData data = new UrlData();
         data.Request("http://127.0.0.1:" + port + "/getUserInfo.do?userId=10001", true);
+        UnityPlayer.MinFrameMs = 1; // the page comes over the network, in real time (the Player's online floor)
         UnityPlayer.Run(500, data.IsReady);
         web.Stop();
         Assert.True(data.IsReady());
