@@ -542,6 +542,8 @@ public class ResourceManager : MonoBehaviour
     }
     public void SetResourceLoadError(string path)
     {
+        // Lower-cased like StartLoadResource, to match the keys stored by the _fix* helpers.
+        path = path.ToLower();
         if (m_cResLoading.ContainsKey(path))
         {
             m_cResLoading[path].m_bIsError = true;
