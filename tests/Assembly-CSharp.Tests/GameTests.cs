@@ -18,6 +18,12 @@ public class GameTests
         Assert.True(found);
         Assert.Equal(new[] { 11 }, need);
         Assert.Equal(new[] { 27 }, discard);
+
+        // a chow, a pung, a pair and 4-5 of dots, then the 9 of dots, 1 of bamboo and north: two
+        // tiles short, as the 9 and the 1 make no partial run across the suits
+        hand = new[] { 0, 0, 3, 4, 8, 9, 19, 20, 21, 27, 27, 27, 30 };
+        Assert.False(JudgeNeedTing.AnalyseHandCard(hand, hand.Length, ref need, ref discard));
+        Assert.Empty(need);
     }
 
     [Fact]

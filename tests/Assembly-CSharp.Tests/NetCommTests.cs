@@ -117,5 +117,12 @@ public class NetCommTests
         Assert.False(data.IsError());
         Assert.Equal(1, data.GetLines());
         Assert.Equal("0", data.GetValue(0, "result"));
+
+        // with the service gone the page can't be had: the data is ready, with the error
+        data = new UrlData();
+        data.Request("http://127.0.0.1:" + port + "/getUserInfo.do?userId=10002", true);
+        UnityPlayer.Run(500, data.IsReady);
+        Assert.True(data.IsReady());
+        Assert.True(data.IsError());
     }
 }
