@@ -11,7 +11,7 @@ public class Bezier
         // last, and an empty array yields the origin.
         int i = 0, j = 0;
         double Px = 0;
-        double n = (double)positionOnCurve;
+        double n = positionOnCurve;
         int m = points.Length - 1;
         double[] Kx = new double[m + 1];
         double[] Kz = new double[m + 1];
@@ -36,7 +36,7 @@ public class Bezier
             // 3, 1.
             j = (m - i) * j / (i + 1);
         }
-        Px = (double)1;
+        Px = 1;
 
         for (i = 0; i <= m; i++)
         {
@@ -47,7 +47,7 @@ public class Bezier
             Px = Px * n;
         }
 
-        Px = (double)1;
+        Px = 1;
         // This runs backwards so point m gets (1−t)^0 and point 0 gets (1−t)^m.
         for (i = m; i >= 0; i--)
         {
@@ -74,7 +74,7 @@ public class Bezier
 	{
 		int i = 0, j = 0;
         double Px = 0;
-        double n = (double)positionOnCurve;
+        double n = positionOnCurve;
         int m = points.Length - 1;
         double[] Ky = new double[m + 1];
         double Coordinatey = 0;
@@ -90,7 +90,7 @@ public class Bezier
             Ky[i] = Ky[i] * j;
             j = (m - i) * j / (i + 1);
         }
-        Px = (double)1;
+        Px = 1;
 
         for (i = 0; i <= m; i++)
         {
@@ -100,7 +100,7 @@ public class Bezier
             Px = Px * n;
         }
 
-        Px = (double)1;
+        Px = 1;
         for (i = m; i >= 0; i--)
         {
             if (i == 30)

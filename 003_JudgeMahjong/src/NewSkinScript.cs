@@ -799,8 +799,8 @@ public class NewSkinScript : BaseMainUI
 				Rect gui_rc = new Rect(Screen.width - 40*m_fClockScale/2 - 192, Screen.height - 54*m_fClockScale/2 - 274, 40*m_fClockScale, 54*m_fClockScale);
 				// COUNTDOWN_NEW is a strip of ten digit cells, so one cell is a tenth of the
 				// texture width.
-				float width = ((Texture)GUI.skin.GetStyle("COUNTDOWN_NEW").normal.background).width/10f*m_fClockScale;
-				float height = ((Texture)GUI.skin.GetStyle("COUNTDOWN_NEW").normal.background).height*m_fClockScale;
+				float width = GUI.skin.GetStyle("COUNTDOWN_NEW").normal.background.width/10f*m_fClockScale;
+				float height = GUI.skin.GetStyle("COUNTDOWN_NEW").normal.background.height*m_fClockScale;
 				float y=gui_rc.y+(gui_rc.height-height)/2;
 				float x=gui_rc.x+(-width)/2;
 				GUI.BeginGroup(StandardUtil.MakeRect(x, y, width, height), string.Empty);
@@ -814,8 +814,8 @@ public class NewSkinScript : BaseMainUI
 				// Identical to the branch above, but 60 pixels lower when the special player is
 				// not seat 1.
 				Rect gui_rc = new Rect(Screen.width - 40*m_fClockScale/2 - 192, Screen.height - 54*m_fClockScale/2 - 274+60, 40*m_fClockScale, 54*m_fClockScale);
-				float width = ((Texture)GUI.skin.GetStyle("COUNTDOWN_NEW").normal.background).width/10f*m_fClockScale;
-				float height = ((Texture)GUI.skin.GetStyle("COUNTDOWN_NEW").normal.background).height*m_fClockScale;
+				float width = GUI.skin.GetStyle("COUNTDOWN_NEW").normal.background.width/10f*m_fClockScale;
+				float height = GUI.skin.GetStyle("COUNTDOWN_NEW").normal.background.height*m_fClockScale;
 				float y=gui_rc.y+(gui_rc.height-height)/2;
 				float x=gui_rc.x+(-width)/2;
 				GUI.BeginGroup(StandardUtil.MakeRect(x, y, width, height), string.Empty);
