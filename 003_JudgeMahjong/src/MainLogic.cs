@@ -599,7 +599,7 @@ public class MainLogic : CompeteLogic
         PackDlg.Instance().SetToolItem(4194310, AppInfo.iGCMoney);
 		
 		PlayerPrefsRW.GetBKMoney(ref AppInfo.iBKMoney);
-        PackDlg.Instance().SetToolItem(4194309, AppInfo.iBKMoney);
+        PackDlg.Instance().SetToolItem((int)ToolItemID.ID_BK, AppInfo.iBKMoney);
 		
 		PlayerPrefsRW.GetTicket(ref AppInfo.iTicket);
 		PackDlg.Instance().SetToolItem(4194312, AppInfo.iTicket);

@@ -1,6 +1,6 @@
 /// <summary>
-/// Ids of the tool items the pack shows for the player's own currencies (GC money 0x400006,
-/// BK money 0x400005 and the ticket 0x400008 are written as numbers where they are used).
+/// Ids of the tool items the pack shows for the player's own currencies (GC money 0x400006 and
+/// the ticket 0x400008 are written as numbers where they are used).
 /// </summary>
 public enum ToolItemID
 {
