@@ -2731,18 +2731,15 @@ public class AnimateScript : MonoBehaviour
             {
                 if (info.cards[k] != null)
                 {
+                    int slot = k;
+                    Vector3 rot = TableCoord.GetExplicitCardRot(m_iPlayerIndex);
                     if (info.at == ActionInfo.ACTION_TYPE.TYPE_HID_GANG)
                     {
-                        int slot = (k == 0) ? 3 : k - 1;
-                        if (k == 0 && m_iPlayerIndex == 1)
-                            info.cards[k].GetComponent<MJValue>().SetUnifiedPosAndAngle(TableCoord.GetActionCardPos(m_iPlayerIndex, i, slot), TableCoord.GetExplicitCardRot(m_iPlayerIndex));
-                        else
-                            info.cards[k].GetComponent<MJValue>().SetUnifiedPosAndAngle(TableCoord.GetActionCardPos(m_iPlayerIndex, i, slot), TableCoord.GetHiddenCardRot(m_iPlayerIndex));
+                        slot = (k == 0) ? 3 : k - 1;
+                        if (k != 0 || m_iPlayerIndex != 1)
+                            rot = TableCoord.GetHiddenCardRot(m_iPlayerIndex);
                     }
-                    else
-                    {
-                        info.cards[k].GetComponent<MJValue>().SetUnifiedPosAndAngle(TableCoord.GetActionCardPos(m_iPlayerIndex, i, k), TableCoord.GetExplicitCardRot(m_iPlayerIndex));
-                    }
+                    info.cards[k].GetComponent<MJValue>().SetUnifiedPosAndAngle(TableCoord.GetActionCardPos(m_iPlayerIndex, i, slot), rot);
 
                 }
             }
