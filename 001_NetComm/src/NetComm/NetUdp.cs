@@ -23,7 +23,8 @@ public class NetUdp : NetSocket
 	public Packet ReadData()
 	{
 		Packet p = null;
-		ev.WaitOne(1);
+		if (!ev.WaitOne(1))
+			return p;
 		if(list.Count > 0){
 			p = (Packet)list[0];
 			list.RemoveAt(0);
