@@ -270,17 +270,17 @@ public class GlobalAchieveManager : AchieveManagerBase
         if (IsAchieveFinished(7))
             return;
         //当前存储值
-        int currentCount = GetAchieveFlagsCount(38, 4);
+        int currentCount = GetAchieveFlagsCount(38, 7);
         // If the value is unchanged, no update is made.
         if (currentCount == i)
             return;
         if (currentCount > i) //减
         {
-            DecreaseAchieveFlagsCount(38, 4, (currentCount - i));
+            DecreaseAchieveFlagsCount(38, 7, (currentCount - i));
         }
         else if (currentCount < i)   //增
         {
-            IncreaseAchieveFlagsCount(38, 4, (i - currentCount));
+            IncreaseAchieveFlagsCount(38, 7, (i - currentCount));
         }
     }
 

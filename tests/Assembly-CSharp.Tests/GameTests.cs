@@ -124,6 +124,11 @@ public class GameTests
         UnityPlayer.Run(100, () => item.achieveName.Length > 0 && item.listDependent[0].GetNameInAchieve(19).Length > 0);
         Assert.Equal("初战告捷", item.achieveName);
         Assert.Equal("赢得比赛 1 场", item.listDependent[0].GetNameInAchieve(19));
+
+        // the 7-bit level counter: 20 levels reach the tiers of 5, 10 and 20
+        global.FlushNewAchieve();
+        global.SetLevelNum(20);
+        Assert.Equal(new[] { 1, 2, 3 }, global.GetNewAchieveInfo());
     }
 
     [Fact]
