@@ -515,12 +515,11 @@ public class CompeteTipsDlg : MonoBehaviour
 			if (m_iCanSignupAgain > 0)
 			{
 				// After MAX_SCALE_COUNT (10) real seconds from showing the panel, the revive offer
-				// is withdrawn once and AssetUpdate.Quit is called. m_bDisableSignup keeps this
+				// is withdrawn once; the return-to-lobby button stays. m_bDisableSignup keeps this
 				// from repeating.
 				if (curTime >= MAX_SCALE_COUNT && m_iCanSignupAgain > 0 && !m_bDisableSignup)
 				{
 					m_bDisableSignup = true;
-					AssetUpdate.Quit();
 				}
 				if (GUI.Button(StandardUtil.MakeRect(77, 178, 106, 47), string.Empty, "COMPETEINFO_RETURN_LOBBY"))
 				{

@@ -116,6 +116,18 @@ public class OnlineTests
         server.Stop();
         Assert.Contains("<WAITDESK_BACK>", UnityPlayer.LastScreen);
         Assert.Contains("[server] revived, waiting for a table", log);
+
+        // a player who lets the offer run out loses only the offer, and still returns to the lobby
+        log.Clear();
+        server = Start(new GameServer { Compete = "eliminated" }, GameServer.TokenOf(10001), 1, log, PUNGS);
+        UnityPlayer.Feed("click BTNHU");
+        RunUntil(() => UnityPlayer.LastScreen.Contains("秒后将取消复活资格!"));
+        RunUntil(() => !UnityPlayer.LastScreen.Contains("秒后将取消复活资格!"));
+        Assert.False(UnityPlayer.HasQuit);
+        UnityPlayer.Feed("click COMPETEINFO_RETURN_LOBBY");
+        RunUntil(() => UnityPlayer.HasQuit);
+        server.Stop();
+        Assert.Contains("[server] the player leaves the table", log);
     }
 
     [Fact]
